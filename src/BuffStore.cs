@@ -1,0 +1,402 @@
+using cfg.Game;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Buffs = System.Collections.Generic.Dictionary<int,System.Collections.Generic.List<HotUpdateScripts.FightBuff>>;
+
+namespace HotUpdateScripts
+{
+    public class BuffStore
+    {
+        public FightRole OwnerRole;
+        Buffs Buffs = new Buffs();
+
+        /// <summary>
+        /// 拥有的所有buff类型    为了加快查找速度      缓存    用来快速的判断该角色是否拥有某种buff类型
+        /// </summary>
+        public List<cfg.Game.BuffType> HasBuffTypes = new List<cfg.Game.BuffType>();
+
+        public List<FightBuff> GetBuffList(int pBuffId)
+        {
+            if (Buffs.ContainsKey(pBuffId))
+            {
+                return Buffs[pBuffId];
+            }
+            return null;
+        }
+
+        public bool TryGetBuffList(int pBuffId, out List<FightBuff> pBuffList)
+        {
+            if (Buffs.ContainsKey(pBuffId))
+            {
+                pBuffList = Buffs[pBuffId];
+                return true;
+            }
+            pBuffList = null;
+            return false;
+        }
+
+        //获取除该ID外的所有buff集合
+        public List<FightBuff> GetBuffListNon(int pBuffId)
+        {
+            var buffList = new HashSet<FightBuff>();
+            var keys = Buffs.Keys.ToList();
+            for (int i = 0; i < keys.Count; i++)
+            {
+                if (keys[i] == pBuffId) continue;
+
+                foreach (var value in Buffs[keys[i]])
+                {
+                    buffList.Add(value);
+                }
+
+            }
+
+            return buffList.ToList();
+        }
+
+        public List<FightBuff> GetBuffListByFilter(Func<FightBuff, bool> filter,List<FightBuff> arrs=null)
+        {
+            if (arrs == null)
+            {
+                arrs = new List<FightBuff>();
+            }
+            ForEach(buff =>{
+                if (filter.Invoke(buff))
+                {
+                    arrs.Add(buff);
+                }
+            });
+            return arrs;
+        }
+
+        public List<FightBuff> GetBuffListByTypes(List<BuffType> pType)
+        {
+            var tResult = new HashSet<FightBuff>();
+            ForEach(buff=> {
+                if (pType.Contains(buff.BuffConf.BuffType))
+                {
+                    tResult.Add(buff);
+                }
+            });
+            return tResult.ToList();
+        }
+
+        public FightBuff GetBuffListByType(BuffType pType)
+        {
+            FightBuff buf=null;
+            bool find=false;
+            ForEach(buff =>{
+                if (!find && buff.BuffConf.BuffType == pType)
+                {
+                    buf = buff;
+                }
+            });
+            return buf;
+        }
+
+        public (EffectTipsType,int) Attach(FightAfterSkill pSkill, int id, int randVal,int numVal,int round,float param=0,bool shift=false)
+        {
+            if (!FightArgu.Exec_Pr(pSkill, randVal))return SendLog(EffectTipsType.Resist,0);
+            var buffConf = OwnerRole.FightBase.GetSkillConfig(id, 1) as SkillBuffData;
+            if (buffConf == null) return(EffectTipsType.Resist,0);
+
+            if (!shift)
+            {
+                if (!CheckTargetBuffs(pSkill, buffConf)) return SendLog(EffectTipsType.Resist, 0);
+                if (!pSkill.EffectSkill && !CheckAddEffect(pSkill,buffConf)) return SendLog(EffectTipsType.Fail,0);
+                if (buffConf.Effect == 1 && HasBuffTypes.Contains(BuffType.Controlbuffimmunity)) return SendLog(EffectTipsType.Repeat, 0);//控制类免疫
+                if (buffConf.Effect == 0 && HasBuffTypes.Contains(BuffType.Buffimmunity)) return SendLog(EffectTipsType.ImmunityBuff,0);
+                if (buffConf.Effect == 2 && HasBuffTypes.Contains(BuffType.Debuffimmunity)) return SendLog(EffectTipsType.ImmunityDebuff,0);
+
+            }
+
+            if (!TryGetBuffList(id, out List<FightBuff> buffList))
+            {
+                buffList = new List<FightBuff>();
+                Buffs.Add(id, buffList);
+            }
+            int tNum = 0;
+            if (!buffConf.SameID && buffList.Count > 0)
+            {                
+                var maxNum = Math.Max((int)buffConf.OverlayTimes,1);
+                foreach (var item in buffList)
+                {                    
+                    item.OverlapNum += numVal;
+                    if (item.OverlapNum > maxNum) { item.OverlapNum = buffConf.OverlayTimes; }
+                    tNum = item.OverlapNum;
+                    item.Round = round;
+                    item.Activate(param); //叠加时触发一次
+                    if (!string.IsNullOrEmpty(buffConf.BuffIcon))
+                    {
+                        var cmd = new ComMondifyBuff();
+                        cmd.to = OwnerRole.Data.Rid;
+                        cmd.gid = item.GId;
+                        cmd.buffId = id;
+                        cmd.overlapNum = item.OverlapNum;
+                        cmd.operate = 2;
+                        if (item is FightShieldBuff)
+                            cmd.param = (item as FightShieldBuff).ShieldValue.Value;
+                        OwnerRole.FightBase.SendCmd(cmd);
+                    }
+                }
+            }
+            else
+            {
+                var neBuff = CreateBuff(buffConf.BuffType);
+                neBuff.Round = round;
+                neBuff.BufParNum = buffConf.BufParNum;
+                neBuff.BuffConf = buffConf;
+                neBuff.OverlapNum = Math.Min((int)buffConf.OverlayTimes, numVal);
+                neBuff.AfterSkillId = pSkill.AfterSkillConf.Id;
+                neBuff.FromRole = pSkill.OwnerRole;
+                neBuff.OwnerRole = OwnerRole;
+                tNum = neBuff.OverlapNum;
+                buffList.Add(neBuff);  
+                neBuff.Init();
+                neBuff.Activate(param);
+                
+                if (!string.IsNullOrEmpty(buffConf.BuffIcon))
+                {
+                    var cmd = new ComMondifyBuff();
+                    cmd.to = OwnerRole.Data.Rid;
+                    cmd.gid = neBuff.GId;
+                    cmd.buffId = id;
+                    cmd.overlapNum = neBuff.OverlapNum;
+                    cmd.operate = (int)BuffOpretaType.Add;
+                    if (neBuff is FightShieldBuff)
+                        cmd.param = (neBuff as FightShieldBuff).ShieldValue.Value;
+                    OwnerRole.FightBase.SendCmd(cmd);
+                }
+                HasBuffTypes.Add(buffConf.BuffType);
+                if (neBuff.NeedHpSync())
+                {
+                    var cmd = new ComModifyHealth();
+                    cmd.to = OwnerRole.Data.Rid;
+                    cmd.nhp = OwnerRole.CurrentHealth.Value;
+                    cmd.mhp = OwnerRole.CurrentHealth.MaxValue;
+                    cmd.hideDmg = true;
+                    OwnerRole.FightBase.SendCmd(cmd);
+                }
+            }
+            return SendLog(EffectTipsType.Success, tNum, id);
+        }
+        public (EffectTipsType, int) SendLog(EffectTipsType type, int overlapNum,int Id=0)
+        {
+            var cmd = new ComEffectTips();
+            cmd.type = type;
+            cmd.to = OwnerRole.Data.Rid;
+            OwnerRole.FightBase.SendCmd(cmd);
+            return (type, overlapNum);
+        }
+
+        /// <summary>
+        /// 检测该buff是否可以添加
+        /// </summary>
+        /// <param name="skill">skill 增加buff的技能类型</param>
+        /// <param name="buffConf">buff的配置</param>
+        /// <returns></returns>
+        public bool CheckTargetBuffs(FightAfterSkill skill, SkillBuffData buffConf)
+        {  
+            //依赖判断
+            foreach (var id in buffConf.RelyCheckArgu)
+            {
+                if (!HasBuffTypes.Contains(id)) return false;
+            }
+            //共存判断
+            foreach (var id in buffConf.CoexistCheckArgu)
+            {
+                if (HasBuffTypes.Contains(id)) return false;
+            }
+            return true;
+        }
+
+        public bool CheckAddEffect(FightAfterSkill skill, SkillBuffData buffConf)
+        {
+            var sourceRole = skill.OwnerRole;
+            if (!buffConf.AddEffect) return true;
+            float addRate = (sourceRole.Data.EffectHit.Fixed + FightDps.GetRoleSkillHitAdd(skill).Fixed - OwnerRole.Data.EfectResist.Fixed).Scalar;
+            if (addRate < 200) addRate = 200;  //降低到20%的几率被抵抗
+            return addRate < OwnerRole.FightBase.Rand(1, 1000);
+        }
+
+        /// <summary>
+        /// 删除BUFF
+        /// </summary>
+        /// <param name="pBuff"></param>
+        public void RemoveBuff(FightBuff pBuff)
+        {
+            var keys = Buffs.Keys.ToList();
+            for (int i = 0; i < keys.Count; i++)
+            {
+                var tBuffList = Buffs[keys[i]];
+                if (tBuffList.Contains(pBuff))
+                {
+                    tBuffList.Remove(pBuff);
+                    HasBuffTypes.Remove(pBuff.BuffConf.BuffType);
+                    return;
+                }
+            }
+        }
+
+
+        private FightBuff CreateBuff(BuffType pType)
+        {
+            switch (pType)
+            {
+                case BuffType.HealthMaximumIncreased:        return new FightProPercentBuff(21,false);                
+                case BuffType.Resolveenhancement:            return new FightProPercentBuff(25, false);
+                case BuffType.EnhancedSpellcasting:          return new FightProPercentBuff(29, false);
+                case BuffType.CriticalEnhancement:           return new FightProPercentBuff(30,false);
+                case BuffType.MaximumHealthDecreased:        return new FightProPercentBuff(21, true);                
+                case BuffType.ResolveReduction:              return new FightProPercentBuff(25, true);
+                case BuffType.ReduceSpellcasting:            return new FightProPercentBuff(29, true);
+                case BuffType.CriticalWeaken:                return new FightProPercentBuff(30, true);
+                case BuffType.CriticalOffset:                return new FightProPercentBuff(39,false);
+
+                case BuffType.StateFollowUpDamage:           return new FightBuff();
+                case BuffType.coerce:                        return new FightBuff();
+                case BuffType.Poison:                        return new FightBuff();
+                case BuffType.ExtraDamage:                   return new FightBuff();
+                case BuffType.IgnoreFirstDamage:             return new FightBuff();
+
+                case BuffType.Shield:                        return new FightShieldBuff();
+                case BuffType.Realm:                         return new FightBuff();
+                case BuffType.DamageReductionProbabilityBuff:return new FightProPercentBuff(35, true);
+                case (BuffType)24:                           return new FightProPercentBuff(15, false);
+                case BuffType.EquipEffectEnhancement:        return new FightProPercentBuff(32,false);
+                case BuffType.EquipEffectDecrease:           return new FightProPercentBuff(32,true);
+                case BuffType.SkillDamageIncrease:           return new FightProPercentBuff(33, false);
+                case BuffType.SkillDamageReduction:          return new FightProPercentBuff(33, true);
+                case (BuffType)30:                           return new FightProPercentBuff(36, false);
+
+                case (BuffType)31:                           return new FightPoisonBuff();
+                case (BuffType)38:                           return new FightSleepBuff();
+
+                case (BuffType)40: return new FightProBuff(14, true);
+                case (BuffType)41: return new FightDynamicProPercentBuff(36, false);
+                case (BuffType)42: return new FightMathBuff();
+                case (BuffType)62: return new FightProPercentBuff(56, false);
+
+                case (BuffType)44: return new FightModifyBuffDurationBuff();
+                case (BuffType)45: return new FightMultiProPercentBuff(new List<PropertyArgu>
+                {
+                    new PropertyArgu { ProType=19, QuaType = false },
+                    new PropertyArgu { ProType=35, QuaType = false },
+                });
+                case (BuffType)46: return new FightMultiProPercentBuff(new List<PropertyArgu>
+                {
+                    new PropertyArgu { ProType=23, QuaType = false },
+                    new PropertyArgu { ProType=33, QuaType = false },
+                });
+                case (BuffType)48: return new FightRecoveryBuff();
+                case (BuffType)49: return new FightGainNumAddDmgBuff();
+                case (BuffType)50: return new FightProPercentBuff(43, false);
+                case (BuffType)51: return new FightProPercentBuff(44, false);
+                case (BuffType)52: return new FightProPercentBuff(45, false);
+                case (BuffType)53: return new FightProPercentBuff(46, false);
+                case (BuffType)54: return new FightProPercentBuff(47, false);
+                case (BuffType)55: return new FightProPercentBuff(48, false);
+                case (BuffType)56: return new FightProPercentBuff(49, false);
+                case (BuffType)57: return new FightProPercentBuff(50, false);
+                case (BuffType)58: return new FightProPercentBuff(51, false);
+                case (BuffType)59: return new FightProPercentBuff(53, false);
+                case (BuffType)60: return new FightProBuff(54, false);
+                case (BuffType)61: return new FightProPercentBuff(55, false);
+                case (BuffType)63: return new FightProPercentBuff(57, false);
+                case (BuffType)64: return new FightProPercentBuff(58, false);
+                case (BuffType)65: return new FightProPercentBuff(59, false);
+                case (BuffType)66: return new FightProPercentBuff(60, false);
+                case (BuffType)67: return new FightProPercentBuff(61, false);
+                case (BuffType)68: return new FightProPercentBuff(62, false);
+                case (BuffType)69: return new FightProPercentBuff(63, false);
+                case (BuffType)70: return new FightProPercentBuff(64, false);
+                case (BuffType)71: return new FightProPercentBuff(65, false);
+                case (BuffType)72: return new FightProPercentBuff(66, false);
+                case (BuffType)73: return new FightProPercentBuff(67, false);
+                case (BuffType)74: return new FightProPercentBuff(68, false);
+                case (BuffType)75: return new FightProPercentBuff(69, false);
+                case (BuffType)76: return new FightProPercentBuff(70, false);
+                case (BuffType)77: return new FightProPercentBuff(71, false);
+
+                //专门处理特殊情况
+                case (BuffType)78: return new FightLoseHpProBuff(18, false);
+                case (BuffType)79: return new FightLoseHpProBuff(22, false);
+                case (BuffType)80: return new FightLoseHpProBuff(26, false);
+                case (BuffType)81: return new FightLoseHpProBuff(30, false);
+                case (BuffType)82: return new FightLoseHpProBuff(31, false);
+                case (BuffType)83: return new FightLoseHpProBuff(32, false);
+                case (BuffType)84: return new FightLoseHpProBuff(33, false);
+                case (BuffType)85: return new FightProModifyExtraDmgBuff(4, false);
+                case (BuffType)86: return new FightProModifyExtraDmgBuff(5, false);
+                case (BuffType)87: return new FightProModifyExtraDmgBuff(2, false);
+                case (BuffType)88: return new FightProModifyExtraDmgBuff(6, false);
+
+                case (BuffType)89: return new FightSingleDmgLimitBuff();
+                case (BuffType)91: return new FightLoseHpProBuff(36, false);
+                case (BuffType)92: return new FightProPercentBuff(52, false);
+                case (BuffType)93: return new FightDynamicProPercentBuff(41, false);
+                case (BuffType)94: return new FightChainBuff();
+                case (BuffType)95: return new FightProBuff(28, true);
+                case (BuffType)96: return new FightHorusEyeBuff();
+                case (BuffType)97: return new FightLifeDeathBookBuff();
+                case (BuffType)98: return new FightbuffCountAddDmgBuff();
+                //hero004
+                case (BuffType)99: return new FightOnCritAddDmgBuff();
+                case (BuffType)100: return new FightPoisonAddDmgBuff();
+                case (BuffType)101: return new FightHuntBuff();
+                case (BuffType)102: return new FightNightingaleKissBuff();
+                case (BuffType)103: return new FightProBuff(28, false);
+                case (BuffType)104: return new FightFinalDmgDownBuff();
+                case (BuffType)105: return new FightTigerRoarBuff();
+                default: return new FightBuff();
+            }
+        }
+
+        public void GetBuffList(ref List<FightBuff> list)
+        {
+            foreach (var pair in Buffs)
+            {
+                list.AddRange(pair.Value);
+            }
+        }
+
+        public void ForEach(Action<FightBuff> action)
+        {
+            var tResult = new List<FightBuff>();
+            foreach (var pair in Buffs)
+            {
+                tResult.AddRange(pair.Value);
+            }
+            foreach (var item in tResult)
+            {
+                action.Invoke(item);
+            }
+        }
+
+        public bool HasBuff(Func<FightBuff, bool> judge)
+        {
+            foreach (var pair in Buffs)
+            {
+                var buffList = pair.Value;
+                foreach (var buff in buffList)
+                {
+                    if (judge.Invoke(buff))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+
+        /// <summary>
+        /// 清空buff
+        /// </summary>
+        public void Clear()
+        {
+            Buffs.Clear();
+        }
+    }
+}

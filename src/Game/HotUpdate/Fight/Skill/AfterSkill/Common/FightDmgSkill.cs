@@ -1,0 +1,49 @@
+using System;
+using cfg.Game;
+using Com.Proto;
+using Common;
+
+namespace HotUpdateScripts
+{
+    /// <summary>
+    /// 伤害类技能
+    /// </summary>
+    class FightDmgSkill : FightlEffectSkill
+    {
+
+        public override float EffectValue { get; protected set; }
+
+        public FightDmgSkill(FightRole role, SkillAfteratkData skillConf) : base(role, skillConf)
+        {
+        }
+
+        protected override void DoLogic()
+        {
+            FightDebug.Log($"伤害类技能执行逻辑...");
+
+            Targets.ForEach(target =>
+            {
+                OwnerRole.FightBase.Eventer.OnPreDamage.Emit(OwnerRole, target, AfterSkillConf.Id, this);
+                // 技能对目标造成的伤害值
+                var result = FightDps.GetFightDamage(this, target);
+                FightDebug.Log(
+                    $"$$$$${target.Data.UniqueId} 接收伤害{result.dmg},实际扣血={result.finalDmg}...");
+                target.ReceiveDamage(OwnerRole, result.finalDmg, this);
+                var isNormal = result.modifyType != 1;
+                ComModifyHealth comModify = new ComModifyHealth();
+                comModify.from = OwnerRole.Data.Rid;
+                comModify.to = target.Data.Rid;
+                comModify.num = result.dmg * -1;
+                comModify.nhp = target.CurrentHealth.Value;
+                comModify.mhp = target.CurrentHealth.MaxValue;
+                comModify.modifyType = result.modifyType;
+                OwnerRole.FightBase.SendCmd(comModify);
+                EffectValue += result.dmg;
+                if (AfterSkillConf.Type == SkillEffectType.伤害类)
+                    OwnerRole.FightBase.Eventer.OnDamage.Emit(OwnerRole, target, result.dmg, AfterSkillConf.Id,
+                        this);
+                DoEffectSK(isNormal,target);
+            });
+        }
+    }
+}

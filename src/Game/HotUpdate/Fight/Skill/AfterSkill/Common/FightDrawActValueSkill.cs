@@ -1,0 +1,44 @@
+using cfg.Game;
+using Com.Proto;
+
+namespace HotUpdateScripts
+{
+    /// <summary>
+    /// 调整行动值类技能
+    /// </summary>
+    class FightDrawActValueSkill : FightAfterSkill
+    {
+
+        public FightDrawActValueSkill(FightRole role, SkillAfteratkData skillConf) : base(role, skillConf) { }
+
+        protected override void DoLogic()
+        {
+            FightDebug.Log($"DrawActValue类技能执行逻辑...");
+            float total = 0;
+            int pre = SkillArgs[0];
+            Targets.ForEach(target =>
+            {
+                int value = target.ChangeActValue(-(int)(pre / 10f));
+                total += value;
+                FightDebug.Log($"{OwnerRole.Data.Rid}吸收{target.Data.Rid}行动值{value}");
+                if (value > 0)
+                {
+                    ComModifyOperate operate = new ComModifyOperate();
+                    operate.to = target.Data.Rid;
+                    operate.nv = target.Data.Operate.Value;
+                    OwnerRole.FightBase.SendCmd(operate);
+                    OwnerRole.Data.Operate.AddBase(value);
+                }
+                DoEffectSK(value>0,target);
+            });
+            if (total == 0)
+                return;
+            OwnerRole.Data.Operate.AddBase(total);
+            ComModifyOperate oc = new ComModifyOperate();
+            oc.to = OwnerRole.Data.Rid;
+            oc.nv = OwnerRole.Data.Operate.Value;
+            OwnerRole.FightBase.SendCmd(oc);
+        }
+
+    }
+}

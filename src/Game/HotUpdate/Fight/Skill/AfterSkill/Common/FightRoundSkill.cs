@@ -1,0 +1,25 @@
+using cfg.Game;
+using Com.Proto;
+
+namespace HotUpdateScripts
+{
+    /// <summary>
+    /// 立即获得下回合类技能
+    /// </summary>
+    class FightRoundSkill :FightlEffectSkill 
+    {
+        public override float EffectValue { get; protected set; }
+        public FightRoundSkill(FightRole role, SkillAfteratkData skillConf) : base(role, skillConf) { }
+
+        protected override void DoLogic()
+        {
+            FightDebug.Log($"立即获得下一回合类技能执行逻辑...");
+            Targets.ForEach(target =>
+            {
+                OwnerRole.FightBase.SetNextAtkRole(target);
+                DoEffectSK(true ,target);
+
+            });
+        }
+    }
+}

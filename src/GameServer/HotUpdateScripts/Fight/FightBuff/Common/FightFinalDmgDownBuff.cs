@@ -1,0 +1,17 @@
+using Server;
+using cfg.Game;
+
+namespace HotUpdateScripts
+{
+    /// <summary>
+    /// 减伤千分比
+    /// 附加参数1： 千分比
+    /// </summary>
+    class FightFinalDmgDownBuff : FightBuff
+    {
+        public override void OnBeHitCheck(DpsData dps)
+        {
+            dps.finalDmgAadd.AddAppend(-BuffConf.EffectArgu[0] * EffectNum / 1000f); 
+        }
+    }
+}

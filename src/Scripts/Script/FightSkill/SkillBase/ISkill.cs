@@ -1,0 +1,7 @@
+namespace HotUpdateScripts
+{
+    public class ISkill
+    {
+        public FightRole OwnerRole;
+    }
+}
