@@ -18,7 +18,7 @@ namespace HotUpdateScripts
         {
             var from = checker.From;
             var target = checker.Target;
-            if (CheckTarget(from, target)) return;
+            if (!CheckTarget(from, target)) return;
             var dmg = checker.DpsValue;
             if (FightDps.PreDamageCheck(from)) return;
 

@@ -21,7 +21,7 @@ namespace HotUpdateScripts
             FightDps.Exec_AttackTreBuff(data);
             FightDps.Exec_BeHitTreBuff(data);
             FightDps.TreFormulas(data);
-            OwnerRole.ReceiveDamage(FromRole, data.finalTre);
+            OwnerRole.ReceiveCure(FromRole, data.finalTre);
             ComModifyHealth cmd = new ComModifyHealth();
             cmd.from = FromRole.Data.Rid;
             cmd.to = OwnerRole.Data.Rid;

@@ -119,7 +119,7 @@ namespace HotUpdateScripts
             {
                 if (string.IsNullOrEmpty(role.heroID))
                     continue;
-                roles.Add(BattleRoleToRoleData(role, ownFormt.leadpos, 2, PlayType));
+                roles.Add(BattleRoleToRoleData(role, enemyFormt.leadpos, 2, PlayType));
                 initCom.roles.Add(role);
             }
 
@@ -127,7 +127,7 @@ namespace HotUpdateScripts
             {
                 if (string.IsNullOrEmpty(role.heroID))
                     continue;
-                roles.Add(BattleRoleToRoleData(role, ownFormt.leadpos, 2, PlayType));
+                roles.Add(BattleRoleToRoleData(role, enemyFormt.leadpos, 2, PlayType));
                 initCom.roles.Add(role);
             }
             OwnBackup.Clear();
@@ -499,7 +499,7 @@ namespace HotUpdateScripts
             {
                 foreach (var pair in role.Data.Skills)
                 {
-                    if (pair.Value != null && pair.Value.SkillConf.Type == (int)SkillType.PassiveBeforeFight)
+                    if (pair.Value != null && pair.Value.SkillConf.Type == (int)SkillType.Passive)
                     {
                         pair.Value.Emit(0);
                     }
@@ -573,6 +573,7 @@ namespace HotUpdateScripts
         private void TurnRound()
         {
             var (actionRole, waitingRoleRid) = GetActionRole();
+            if (NextAtkRole != null && NextAtkRole.Data.ALive) actionRole = NextAtkRole;
             NextAtkRole = null;
 
 
@@ -841,7 +842,7 @@ namespace HotUpdateScripts
 
                 foreach (var pair in role.Data.Skills)
                 {
-                    if (pair.Value != null && pair.Value.SkillConf.Type == (int)SkillType.PassiveBeforeFight)
+                    if (pair.Value != null && pair.Value.SkillConf.Type == (int)SkillType.Passive)
                     {
                         pair.Value.Emit(0);
                     }
@@ -1028,7 +1029,7 @@ namespace HotUpdateScripts
             if (captainConf != null)
             {
                 List<int> unavailables = captainConf.UnavailablePlayTypes;
-                if (unavailables.Count == 0 || unavailables.Contains(playType))
+                if (unavailables.Count == 0 || !unavailables.Contains(playType))
                     frole.CaptainSkillId = battleRole.captainSkill;
             }
 

@@ -1,5 +1,4 @@
 using cfg.Game;
-using static GameProto.CommandDef;
 
 namespace HotUpdateScripts
 {

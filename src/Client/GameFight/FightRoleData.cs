@@ -161,6 +161,9 @@ public class FightRoleData
 
             Captain = pData.Captain;
             CaptainSkillId = pData.CaptainSkillId;
+            MainSuitSkill = pData.MainSuitSkill;
+            SubSuitSkill = pData.SubSuitSkill;
+            MonsterID = pData.MonsterID;
             SkillsInfo.AddRange(pData.SkillsInfo);
             EquipsSkillInfo.AddRange(pData.EquipsSkillInfo);
         }

@@ -392,7 +392,7 @@ namespace HotUpdateScripts
             dps.to = target;
             dps.skillLog = pSkill;
             dps.dmgType = 1;
-            dps.dmg = (target.CurrentHealth.Hp.Fixed * (FixedPoint)(pSkill.SkillArgs[0] / 1000f)).Scalar;
+            dps.baseDmg = (target.CurrentHealth.Hp.Fixed * (FixedPoint)(pSkill.SkillArgs[0] / 1000f)).Scalar;
             Exec_AttackDmgBuff(dps);
             Exec_BeHitDmgBuff(dps);
 
@@ -790,10 +790,10 @@ namespace HotUpdateScripts
             index++;
             switch (index)
             {
-                case 1: return role.Data.Skill1CritCauseDam;
-                case 2: return role.Data.Skill2CritCauseDam;
-                case 3: return role.Data.Skill3CritCauseDam;
-                case 4: return role.Data.Skill4CritCauseDam;
+                case 1: return role.Data.Skill1TreAdd;
+                case 2: return role.Data.Skill2TreAdd;
+                case 3: return role.Data.Skill3TreAdd;
+                case 4: return role.Data.Skill4TreAdd;
             }
             return new AttributeNumeric(0);
         }
@@ -814,10 +814,10 @@ namespace HotUpdateScripts
             index++;
             switch (index)
             {
-                case 1: return role.Data.Skill1CritCauseDam;
-                case 2: return role.Data.Skill2CritCauseDam;
-                case 3: return role.Data.Skill3CritCauseDam;
-                case 4: return role.Data.Skill4CritCauseDam;
+                case 1: return role.Data.Skill1HitAdd;
+                case 2: return role.Data.Skill2HitAdd;
+                case 3: return role.Data.Skill3HitAdd;
+                case 4: return role.Data.Skill4HitAdd;
             }
             return new AttributeNumeric(0);
         }

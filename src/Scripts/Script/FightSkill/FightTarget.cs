@@ -223,10 +223,10 @@ namespace HotUpdateScripts
                             return false;
                         break;
                     //血量检测类
-                    case "SelfHpproGreater ":
-                    case "EnemyHpproGreater ":
-                    case "FriendHpproGreater ":
-                    case "HpproGreater ":
+                    case "SelfHpproGreater":
+                    case "EnemyHpproGreater":
+                    case "FriendHpproGreater":
+                    case "HpproGreater":
                         if (FightProperty.TryGetValue(role, 13, out float p1))
                         {
                             if (p1 <= value)
@@ -401,15 +401,15 @@ namespace HotUpdateScripts
                             return false;
                         break;
                     case "RoundEqual":
-                        if(fightBase.CurrentWave != value)
+                        if(fightBase.TotalRound != value)
                             return false;
                         break;
                     case "RoundLess":
-                        if(fightBase.CurrentWave >= value)
+                        if(fightBase.TotalRound >= value)
                             return false;
                         break;
                     case "RoundGreater":
-                        if(fightBase.CurrentWave <= value)
+                        if(fightBase.TotalRound <= value)
                             return false;
                         break;
                 }

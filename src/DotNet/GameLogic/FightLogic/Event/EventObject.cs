@@ -424,44 +424,12 @@ namespace HotUpdateScripts
         }
     }
 
-    //回合开始事件
-    public class OnRoundStart : Eventer<OnRoundStartChecker>
-    {
-    }
-    public class OnRoundStartChecker : EventChecker
-    {
-    }
-
-    //技能开始事件
-    public class OnSkillStart : Eventer<OnSkillStartChecker>
-    {
-    }
-    public class OnSkillStartChecker : EventChecker
-    {
-    }
-
     //技能开始伤害结算时事件
     public class OnPreDamage : Eventer<OnPreDamageChecker>
     {
         public void Emit(FightRole from, FightRole to, int afterSkillId, ISkill skill)
         {
             ForEach((e) => { e.SetEventParam(from, to, afterSkillId, skill); });
-        }
-    }
-    public class OnPreDamageChecker : EventChecker
-    {
-        public void SetEventParam(FightRole from, FightRole to, int afterSkillId, ISkill skill)
-        {
-            From = from;
-            Target = to;
-            AfterSkillId = afterSkillId;
-            var afterAtk = From.GetAfterAtk(afterSkillId);
-            if(afterAtk != null)
-            {
-                var atk = afterAtk.GetMainSkill();
-                MainSkillId = atk == null ? 0 : atk.SkillConf.Id;
-            }
-            Check(skill);
         }
     }
 
@@ -491,17 +459,6 @@ namespace HotUpdateScripts
             Check(skill);
         }
     }
-    //删除Buff前
-    public class OnPreRemoveBuff : OnPreAddBuff
-    { }
-
-    //治疗前
-    public class OnPreTre : Eventer<OnPreTreChecker>
-    {
-    }
-    public class OnPreTreChecker : EventChecker
-    {
-    }
 
     //普通攻击
     public class OnNormalDmg : OnPreDamage
@@ -513,10 +470,6 @@ namespace HotUpdateScripts
 
     //暴击
     public class OnCriCal : OnPreDamage
-    { }
-
-    //普攻前摇
-    public class OnUnderStand : OnPreDamage
     { }
 
     //计算伤害减伤
@@ -561,48 +514,8 @@ namespace HotUpdateScripts
         }
     }
 
-    //治疗后
-    public class OnTreEnd : Eventer<OnTreEndChecker>
-    {
-    }
-    public class OnTreEndChecker : EventChecker
-    {
-    }
-
-    //Buff删除后
-    public class OnRemoveBuffEnd : Eventer<OnRemoveBuffEndChecker>
-    {
-    }
-    public class OnRemoveBuffEndChecker : EventChecker
-    {
-    }
-
     //Buff添加后
     public class OnAddBuffEnd : OnRemoveBuffEnd { }
-
-    //技能结束后
-    public class OnSkillEnd : Eventer<OnSkillEndChecker>
-    {
-    }
-    public class OnSkillEndChecker : EventChecker
-    {
-    }
-
-    //回合结束后
-    public class OnRoundEnd : Eventer<OnRoundEndChecker>
-    {
-    }
-    public class OnRoundEndChecker : EventChecker
-    {
-    }
-
-    //护盾消失后
-    public class OnShieldEnd : Eventer<OnShieldEndChecker>
-    {
-    }
-    public class OnShieldEndChecker : EventChecker
-    {
-    }
 
     //血量变化
     public class OnCurHpChange : Eventer<OnCurHpChangeChecker>
@@ -620,14 +533,6 @@ namespace HotUpdateScripts
             Target = to;
             Check(skill);
         }
-    }
-
-    //角色属性变化
-    public class OnRoleProChange : Eventer<OnRoleProChangeChecker>
-    {
-    }
-    public class OnRoleProChangeChecker : EventChecker
-    {
     }
 
     //战斗结束
@@ -652,13 +557,5 @@ namespace HotUpdateScripts
             return true;
         }
 
-    }
-
-    //等待输入技能
-    public class OnWaitInputSkill : Eventer<OnWaitInputSkillChecker>
-    {
-    }
-    public class OnWaitInputSkillChecker : EventChecker
-    {
     }
 }

@@ -18,7 +18,7 @@ namespace HotUpdateScripts
                 OwnerRole.FightBase.Eventer.OnPreAddBuff.Emit(OwnerRole, target, skillConf.Id, AfterSkillConf.Id, this);
                 var duration = FightArgu.GetBuffDuration(OwnerRole, skillConf.Effect, SkillArgs[3]);
                 var result = target.Data.BuffStore.Attach(this, SkillArgs[0], SkillArgs[1], SkillArgs[2], duration);
-                var effect = result.Item1 == EffectTipsType.Succeed;
+                var effect = result.Item1 == EffectTipsType.Success;
                 OwnerRole.FightBase.Eventer.OnAddBuffEnd.Emit(OwnerRole, target, skillConf.Id, effect, AfterSkillConf.Id, result.Item2 ,this);
                 DoEffectSK(effect, target);
             });

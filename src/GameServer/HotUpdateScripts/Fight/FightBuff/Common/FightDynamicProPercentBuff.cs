@@ -1,5 +1,4 @@
 using System;
-using Server;
 using cfg;
 using cfg.Game;
 using GameProto;
@@ -27,7 +26,7 @@ namespace HotUpdateScripts
             return checker.Target != null && checker.Target.Data.Rid == OwnerRole.Data.Rid;
         }
 
-        private void OnReceiveEvent(EventChecker checker, GameProto.ISkill skill)
+        private void OnReceiveEvent(EventChecker checker, ISkill skill)
         {
             if (!CheckTarget(checker))
                 return;

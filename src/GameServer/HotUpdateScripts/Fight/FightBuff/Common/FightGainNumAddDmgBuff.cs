@@ -1,5 +1,4 @@
 using System;
-using Server;
 using cfg.Game;
 using GameProto;
 using System.Collections.Generic;
@@ -28,7 +27,7 @@ namespace HotUpdateScripts
             return checker.Target != null && checker.Target.Data.Rid == OwnerRole.Data.Rid;
         }
 
-        private void OnReceiveEvent(EventChecker checker, GameProto.ISkill skill)
+        private void OnReceiveEvent(EventChecker checker, ISkill skill)
         {
             if (!CheckTarget(checker))
                 return;

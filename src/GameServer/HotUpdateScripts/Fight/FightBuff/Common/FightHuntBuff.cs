@@ -1,4 +1,3 @@
-using cfg.Server.Table;
 using GameProto;
 
 namespace HotUpdateScripts
@@ -18,7 +17,7 @@ namespace HotUpdateScripts
         }
 
 
-        private void OnRoundEnd(EventChecker checker, GameProto.ISkill skill)
+        private void OnRoundEnd(EventChecker checker, ISkill skill)
         {
             CheckKill();
             if (!CheckTarget(checker))
@@ -27,7 +26,7 @@ namespace HotUpdateScripts
         }
         private bool CheckTarget(EventChecker checker)
         {
-            return checker.From != null && checker.Target.Data.Rid == OwnerRole.Data.Rid;
+            return checker.From != null && checker.From.Data.Rid == OwnerRole.Data.Rid;
         }
 
         private void CheckKill()

@@ -1,4 +1,3 @@
-using cfg.Server.Table;
 using GameProto;
 
 namespace HotUpdateScripts
@@ -19,7 +18,7 @@ namespace HotUpdateScripts
 
 
         //统计回合数
-        private void OnReceiveEvent(EventChecker checker, GameProto.ISkill skill)
+        private void OnReceiveEvent(EventChecker checker, ISkill skill)
         {
 
             if (!CheckTarget(checker.From))

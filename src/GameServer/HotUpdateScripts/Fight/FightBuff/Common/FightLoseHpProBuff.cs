@@ -1,5 +1,4 @@
 using System;
-using Server;
 using cfg;
 using cfg.Game;
 using GameProto;
@@ -25,7 +24,7 @@ namespace HotUpdateScripts
             Register(FightEventType.PropertyChange, OnReceiveEvent);
         }
 
-        private void OnReceiveEvent(EventChecker checker, GameProto.ISkill skill)
+        private void OnReceiveEvent(EventChecker checker, ISkill skill)
         {
             if (checker.Target == null || checker.Target.Data.Rid != OwnerRole.Data.Rid)
                 return;

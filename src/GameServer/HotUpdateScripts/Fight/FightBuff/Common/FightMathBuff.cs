@@ -1,4 +1,3 @@
-using Server;
 using cfg;
 using cfg.Game;
 using GameProto;

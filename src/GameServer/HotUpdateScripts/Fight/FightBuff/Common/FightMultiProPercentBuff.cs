@@ -1,5 +1,4 @@
 using System;
-using Server;
 using cfg;
 using cfg.Game;
 using GameProto;

@@ -559,7 +559,7 @@ namespace HotUpdateScripts
     }
 
 
-    struct PropertyArgu
+    class PropertyArgu
     {
         public int ProType;
         public bool QuaType;

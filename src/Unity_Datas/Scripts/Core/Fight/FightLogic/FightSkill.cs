@@ -32,9 +32,9 @@ namespace HotUpdateScripts
         {
             FightDebug.Log($"主技能触发：{SkillConf.Id} ");
             OwnerRole.FightBase.SetMainSkillLog(CreateMainSkillLog(target));
-            for (int i = 0; i < ChildSkillsId.Count; i++)
+            for (int i = 0; i < ChildSkillsId.Count || insertSkills.Count > 0; i++)
             {
-                FightAfterSkill skillConf = OwnerRole.GetAfterAtk(ChildSkillsId[i]);
+                FightAfterSkill skillConf = OwnerRole.GetAfterAtk(i < ChildSkillsId.Count ? ChildSkillsId[i] : insertSkills.Dequeue());
                 skillConf.SourceSkillId = SkillConf.Id;
                 bool canEmit = skillConf.CheckEmit();
                 CurChildTargets.Clear();

@@ -1,6 +1,4 @@
 using cfg.Game;
-using Com.Proto;
-using Common;
 
 namespace HotUpdateScripts
 {
@@ -44,7 +42,7 @@ namespace HotUpdateScripts
                         has = true;
                 });
                 var attachResult = target.Data.BuffStore.Attach(this, id, randVal, numVal, round, has ? effect * (1 + buffPre / 1000f) : effect);
-                var success = attachResult.Item1 == EffectTipsType.无;
+                var success = attachResult.Item1 == EffectTipsType.Success;
                 OwnerRole.FightBase.Eventer.OnAddBuffEnd.Emit(OwnerRole, target, buffConf.Id,
                     success, AfterSkillConf.Id, attachResult.Item2, this);
                 DoEffectSK(success,target);

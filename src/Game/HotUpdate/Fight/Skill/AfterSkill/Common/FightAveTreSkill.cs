@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using cfg.Game;
-using Com.Proto;
 
 namespace HotUpdateScripts
 {

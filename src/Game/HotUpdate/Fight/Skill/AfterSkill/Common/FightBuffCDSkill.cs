@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using cfg.Game;
-using Com.Proto;
-using Common;
 
 namespace HotUpdateScripts
 {

@@ -1,6 +1,4 @@
 using cfg.Game;
-using Com.Proto;
-using Common;
 
 namespace HotUpdateScripts
 {

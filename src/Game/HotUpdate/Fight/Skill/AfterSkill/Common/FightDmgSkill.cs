@@ -1,7 +1,5 @@
 using System;
 using cfg.Game;
-using Com.Proto;
-using Common;
 
 namespace HotUpdateScripts
 {

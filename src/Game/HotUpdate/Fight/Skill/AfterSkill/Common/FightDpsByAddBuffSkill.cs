@@ -1,5 +1,4 @@
 using cfg.Game;
-using Com.Proto;
 
 namespace HotUpdateScripts
 {
@@ -33,7 +32,7 @@ namespace HotUpdateScripts
                 var attacheResut = target.Data.BuffStore.Attach(this, SkillArgs[0], SkillArgs[1], SkillArgs[2]
                     , SkillArgs[3], value
                 );
-                var success = attacheResut.Item1 == EffectTipsType.无;
+                var success = attacheResut.Item1 == EffectTipsType.Success;
                 OwnerRole.FightBase.Eventer.OnAddBuffEnd.Emit(OwnerRole, target, conf.Id, success,
                     AfterSkillConf.Id, attacheResut.Item2, this);
                 DoEffectSK(success,target);

@@ -1,5 +1,4 @@
 using cfg.Game;
-using Com.Proto;
 
 namespace HotUpdateScripts
 {
@@ -27,7 +26,6 @@ namespace HotUpdateScripts
                     operate.to = target.Data.Rid;
                     operate.nv = target.Data.Operate.Value;
                     OwnerRole.FightBase.SendCmd(operate);
-                    OwnerRole.Data.Operate.AddBase(value);
                 }
                 DoEffectSK(value>0,target);
             });

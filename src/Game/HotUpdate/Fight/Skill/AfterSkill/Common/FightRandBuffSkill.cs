@@ -1,5 +1,4 @@
 using cfg.Game;
-using Com.Proto;
 
 namespace HotUpdateScripts
 {
@@ -39,7 +38,7 @@ namespace HotUpdateScripts
                 OwnerRole.FightBase.Eventer.OnPreAddBuff.Emit(OwnerRole, target, buffConf.Id, AfterSkillConf.Id, this);
                 var buffRound = FightArgu.GetBuffDuration(OwnerRole, buffConf.Effect, round);
                 var attachResult = target.Data.BuffStore.Attach(this, id, 1000, overlapNum, buffRound);
-                var success = attachResult.Item1 == EffectTipsType.无;
+                var success = attachResult.Item1 == EffectTipsType.Success;
                 OwnerRole.FightBase.Eventer.OnAddBuffEnd.Emit(OwnerRole, target, buffConf.Id, success,
                     AfterSkillConf.Id, attachResult.Item2, this);
                 DoEffectSK(success,target);

@@ -52,7 +52,7 @@ namespace HotUpdateScripts
             for (int i = 0; i < SkillArgs.Count; i++)
             {
                 var pre = avgNum * (i + 1);
-                if (r < pre)
+                if (r <= pre)
                 {
                     OwnerRole.FightBase.SetMainSkillParam(i + 1);
                     var afr = OwnerRole.GetAfterAtk(SkillArgs[i]);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using cfg.Game;
-using Com.Proto;
 
 namespace HotUpdateScripts
 {
@@ -26,7 +25,7 @@ namespace HotUpdateScripts
             Targets.ForEach(target =>
             {
                 var takeeffect=false;
-                if ((cnt == -1 || (index < list.Count && index < cnt)) && list.Count > 0)
+                if ((cnt == -1 || index < cnt) && index < list.Count)
                 {
                     FightBuff buff = list[index++];
                     OwnerRole.FightBase.Eventer.OnPreAddBuff.Emit(target, target, buff.BuffConf.Id, AfterSkillConf.Id, this);
@@ -34,7 +33,7 @@ namespace HotUpdateScripts
                         this, buff.BuffConf.Id
                         , 1000, buff.OverlapNum, buff.AlwaysExist ? -1 : buff.Round, 0, true
                     );
-                    var success = result.Item1 == EffectTipsType.无;
+                    var success = result.Item1 == EffectTipsType.Success;
                     buff.End(this);
                     OwnerRole.FightBase.Eventer.OnAddBuffEnd.Emit(target, target, buff.BuffConf.Id, success,
                         AfterSkillConf.Id, result.Item2, this);

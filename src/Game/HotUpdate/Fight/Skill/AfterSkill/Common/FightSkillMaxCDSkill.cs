@@ -1,6 +1,5 @@
 using System;
 using cfg.Game;
-using Com.Proto;
 
 namespace HotUpdateScripts
 {

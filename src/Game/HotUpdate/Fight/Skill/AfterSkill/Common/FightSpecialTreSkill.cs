@@ -1,5 +1,4 @@
 using cfg.Game;
-using Com.Proto;
 
 namespace HotUpdateScripts
 {

@@ -1,5 +1,3 @@
-using cfg.Arena;
-using cfg.Fight;
 using cfg.Game;
 
 namespace HotUpdateScripts

@@ -1,0 +1,3 @@
+global using cfg;
+global using cfg.Game;
+global using GameProto;
