@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameProto;
+using HotUpdateScripts;
+using Xunit;
+using static HotUpdateScripts.Tests.TestBattle;
+
+namespace HotUpdateScripts.Tests
+{
+    public class BattleTests
+    {
+        [Fact]
+        public void ExampleBattlePlaysToAWinner()
+        {
+            var output = new StringWriter();
+
+            var cmds = Play(LoadExample(), "", output);
+
+            var end = Assert.IsType<ComEndFight>(cmds.Last());
+            Assert.Contains(end.winSide, new[] { 1, 2 });
+            Assert.True(end.totalRound > 0);
+            Assert.Equal(end.winSide == 1 ? 0 : 3, end.RedDeath);
+            Assert.IsType<ComInitFight>(cmds[0]);
+            Assert.Contains("战斗结束：胜方", output.ToString());
+        }
+
+        [Fact]
+        public void RolesActInOrderOfSpeed()
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 100, 10001), Role(2, "H004", 140, 10001) },
+                new List<BattleRole> { Role(11, "H004", 120, 10001), Role(12, "H004", 90, 10001) });
+
+            var cmds = Play(info);
+
+            var order = cmds.OfType<ComStartAction>().Take(4).Select(c => c.from);
+            Assert.Equal(new[] { 2, 11, 1, 12 }, order);
+        }
+
+        [Fact]
+        public void ATypedSkillAndTargetAreUsed()
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10002) },
+                new List<BattleRole> { Role(11, "H004", 100, 10001), Role(12, "H004", 90, 10001) });
+
+            var cmds = Play(info, "10001 12\n");
+
+            var first = cmds.OfType<ComSkillAtk>().First();
+            Assert.Equal(10001, first.skillid);
+            Assert.Equal(12, first.target);
+        }
+
+        [Fact]
+        public void AnUnknownSkillIsRejectedAndAskedAgain()
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10002) },
+                new List<BattleRole> { Role(11, "H004", 100, 10001) });
+            var output = new StringWriter();
+
+            var cmds = Play(info, "99999 11\n\n", output);
+
+            Assert.Contains("指令被拒绝：技能 99999", output.ToString());
+            Assert.Equal(10002, cmds.OfType<ComSkillAtk>().First().skillid);
+        }
+
+        [Fact]
+        public void AStaleRoundIsRejected()
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001) }, new List<BattleRole> { Role(11, "H004", 100, 10001) });
+            var (transfer, fight, scene) = Start(info);
+            var wait = FightCmdUtil.PasreCmd<ComWaitInputSkill>(scene.Pending.Peek());
+            bool? accepted = null;
+
+            transfer.OnFightCmdInput(FightCmdUtil.GetBattleCmd(new ComWaitInputSkill { side = 1, curRound = wait.curRound + 1, auto = true }), res => accepted = res);
+
+            Assert.False(accepted);
+            Assert.Empty(transfer.GetStateInfo().inputCmds);
+        }
+
+        [Fact]
+        public void SurrenderEndsTheBattleForTheOtherSide()
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001) }, new List<BattleRole> { Role(11, "H004", 100, 10001) });
+
+            var cmds = Play(info, "surrender\n");
+
+            var end = Assert.IsType<ComEndFight>(cmds.Last());
+            Assert.Equal(2, end.winSide);
+            Assert.Empty(cmds.OfType<ComSkillAtk>());
+        }
+
+        [Fact]
+        public void WhenAWaveIsWipedTheNextWaveEnters()
+        {
+            var second = new List<BattleRole> { Role(21, "H004", 100, 10001) };
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10005) }, new List<BattleRole> { Role(11, "H004", 100, 10001) }, second);
+            info.buleflist[1].backupteam.Add(Role(25, "H004", 100, 10001));
+            info.redflist[0].team[0].property["atk"] = 5000;
+
+            var transfer = Program_Play(info, out var cmds);
+
+            Assert.Contains(cmds, c => c is ComDeleteRole d && d.to == 11);
+            var wave2 = cmds.OfType<ComInitFight>().Last();
+            Assert.Equal(2, wave2.curWave);
+            Assert.Equal(new[] { 21 }, wave2.roles.Select(r => r.tid));
+            Assert.Contains(cmds, c => c is ComSkillAtk atk && atk.from == 1 && atk.target == 21);
+            Assert.Equal(new[] { 25 }, ((FightBase)transfer.Logic).EnemyBackup.Select(r => r.tid));
+            Assert.Equal(1, Assert.IsType<ComEndFight>(cmds.Last()).winSide);
+        }
+
+        [Fact]
+        public void TheRecordHoldsTheInfoAndEveryCommand()
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001) }, new List<BattleRole> { Role(11, "H004", 100, 10001) });
+            var transfer = Program_Play(info, out _);
+
+            var state = FightCmdUtil.ProtoDeSerialize<BattleStateInfo>(FightCmdUtil.ProtoSerialize(transfer.GetStateInfo()));
+
+            Assert.Equal("test", state.info.id);
+            Assert.Equal(Enumerable.Range(1, state.outCmds.Count).Select(i => (uint)i), state.outCmds.Select(c => c.index));
+            Assert.NotEmpty(state.inputCmds);
+            Assert.All(state.inputCmds, c => Assert.Equal(nameof(ComWaitInputSkill), c.cmdtype));
+        }
+
+        private static TransferBase Program_Play(BattleInfo info, out List<object> cmds)
+        {
+            Load();
+            var transfer = HotUpdateScripts.Example.Program.Play(info, new StringReader(""), new StringWriter());
+            cmds = Flatten(transfer.GetStateInfo().outCmds);
+            return transfer;
+        }
+    }
+}
