@@ -75,6 +75,127 @@ namespace HotUpdateScripts.Tests
             Assert.Equal(10000 + dps.dmg * 0.2f, attacker.CurrentHealth.Hp.Value, 1);
         }
 
+        private static List<object> Support(int skill, int allyHp, string input = "10001 2\n\n")
+        {
+            var ally = Role(2, "H004", 90, 10001);
+            ally.currhp = ally.property["hp"] = allyHp;
+            var info = Info(new List<BattleRole> { Role(1, "H004", 110, 10001, skill), ally }, new List<BattleRole> { Tank(11, 10001) });
+            info.buleflist[0].team[0].property["speed"] = 130;
+            return Play(info, input);
+        }
+
+        [Fact]
+        public void HealingSkillsHealTheHurtAndReviveTheDead()
+        {
+            var heal = FirstSkill(Support(10003, 20000), 10003);
+            var special = FirstSkill(Support(10007, 20000), 10007);
+            var average = FirstSkill(Support(10008, 20000), 10008);
+            var reviveCmds = Support(10007, 1000);
+            var revive = FirstSkill(reviveCmds, 10007);
+
+            // 治疗：攻击80%，+10%修正
+            Assert.Equal(880f, heal.OfType<ComModifyHealth>().Single(h => h.to == 2).num, 1);
+            // 特殊治疗：目标攻击100%，按已损失生命修正
+            Assert.Equal(1035f, special.OfType<ComModifyHealth>().Single(h => h.to == 2).num, 1);
+            // 平均：两人同为总生命的比例
+            Assert.Equal(new[] { 19278, 19278 }, average.OfType<ComModifyHealth>().Select(h => h.nhp));
+            // 复活：最大生命50%，并立即行动
+            Assert.Contains(revive, c => c is ComRebirth r && r.to == 2);
+            Assert.Equal(500, revive.OfType<ComModifyHealth>().Single(h => h.to == 2).nhp);
+            int at = reviveCmds.FindIndex(c => c is ComSkillAtk atk && atk.skillid == 10007);
+            Assert.Equal(2, reviveCmds.Skip(at).OfType<ComStartAction>().First().from);
+        }
+
+        [Fact]
+        public void RebirthSkillRevivesADeadAlly()
+        {
+            var revive = FirstSkill(Support(10021, 1000), 10021);
+
+            Assert.Contains(revive, c => c is ComRebirth r && r.to == 2);
+            Assert.Equal(500, revive.OfType<ComModifyHealth>().Single(h => h.to == 2).nhp);
+        }
+
+        [Fact]
+        public void NoCureStopsHealing()
+        {
+            var (transfer, fight, scene) = Start(Info(new List<BattleRole> { Role(1, "H004", 130, 10001), Role(2, "H004", 90, 10001) }, new List<BattleRole> { Tank(11, 10001) }));
+            var healer = Find(fight, 1);
+            Find(fight, 2).Data.BuffStore.Attach(healer.GetAfterAtk(20201), 30008, 1000, 1, 2);
+
+            Assert.Equal(300f, FightDps.GetFightCure(healer.GetAfterAtk(20902), healer).finalTre, 1);
+            Assert.Equal(0f, FightDps.GetFightCure(healer.GetAfterAtk(20902), Find(fight, 2)).finalTre);
+        }
+
+        [Fact]
+        public void ActionValueSkillsMoveOperateAndGiveTheNextTurn()
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10018), Role(2, "H004", 100, 10001) },
+                new List<BattleRole> { Role(11, "H004", 120, 10001), Role(12, "H004", 110, 10001) });
+
+            var cmds = Play(info, "10018 11\n");
+
+            var skill = FirstSkill(cmds, 10018);
+            var operates = skill.OfType<ComModifyOperate>().Take(7).Select(o => (o.to, (int)o.nv)).ToList();
+            // 队友+50，吸取目标30，吸取敌方全体各30并平分给我方
+            Assert.Equal(new[] { (2, 126), (11, 62), (1, 130), (11, 32), (12, 54), (1, 160), (2, 156) }, operates);
+            int at = cmds.FindIndex(c => c is ComSkillAtk atk && atk.skillid == 10018);
+            Assert.Equal(2, cmds.Skip(at).OfType<ComStartAction>().First().from);
+        }
+
+        [Fact]
+        public void BuffAddActValueGrowsWithTheOwnersLayers()
+        {
+            var cmds = Play(Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10012), Role(2, "H004", 100, 10001) }, new List<BattleRole> { Tank(11, 10001) }));
+
+            var skill = FirstSkill(cmds, 10012);
+            Assert.Contains(skill, c => c is ComMondifyBuff b && b.to == 1 && b.buffId == 30002);
+            Assert.Equal(76.92f + 30, skill.OfType<ComModifyOperate>().Single(o => o.to == 2).nv, 1);
+        }
+
+        [Fact]
+        public void RobPropertyTakesFromTheTargetAndGivesToTheOwner()
+        {
+            var (transfer, fight, scene) = Start(Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10019) }, new List<BattleRole> { Tank(11, 10001) }));
+
+            Find(fight, 1).EmitSkill(10019, 11);
+
+            Assert.Equal(1100f, Find(fight, 1).Data.Atk.Value);
+            Assert.Equal(900f, Find(fight, 11).Data.Atk.Value);
+        }
+
+        [Fact]
+        public void TheUltimateWaitsItsCooldown()
+        {
+            var cmds = Play(Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10002) }, new List<BattleRole> { Tank(11, 10001) }));
+
+            var used = cmds.OfType<ComSkillAtk>().Where(a => a.from == 1).Take(5).Select(a => a.skillid);
+            Assert.Equal(new[] { 10002, 10001, 10001, 10001, 10002 }, used);
+            var cds = cmds.OfType<ComStartAction>().Where(a => a.from == 1).Take(5).Select(a => a.skillInfo[1].cd);
+            Assert.Equal(new[] { 0, 3, 2, 1, 0 }, cds);
+        }
+
+        [Fact]
+        public void CooldownSkillsLengthenTheTargetsCooldowns()
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 120, 10001, 10020) }, new List<BattleRole> { Tank(11, 10001, 10002) });
+            info.buleflist[0].team[0].property["speed"] = 130;
+
+            var cmds = Play(info);
+
+            var second = cmds.OfType<ComStartAction>().Where(a => a.from == 11).ElementAt(1).skillInfo[1];
+            Assert.Equal((5, 4), (second.cd, second.maxCd));
+        }
+
+        [Fact]
+        public void RandomSkillEmitsOneOfItsSkills()
+        {
+            var cmds = Play(Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10022) }, new List<BattleRole> { Tank(11, 10001), Tank(12, 10001) }), "10022 11\n");
+
+            var atk = cmds.OfType<ComSkillAtk>().First(a => a.skillid == 10022);
+            var hits = Damage(FirstSkill(cmds, 10022), 11).Concat(Damage(FirstSkill(cmds, 10022), 12)).ToArray();
+            Assert.Equal(atk.param == 1 ? new[] { 1442.92f } : new[] { 978.33f, 978.33f }, hits, new Near());
+        }
+
         private class Near : IEqualityComparer<float>
         {
             public bool Equals(float x, float y) => System.Math.Abs(x - y) < 1f;
