@@ -10,7 +10,7 @@ namespace HotUpdateScripts
     {
         public override void OnBeHitCheck(DpsData dps)
         {
-            dps.finalDmgAadd.AddAppend(-BuffConf.EffectArgu[0] * EffectNum / 1000f); 
+            dps.finalDmgAadd.AddAppend(-BuffConf.EffectArgu[0] * EffectNum); 
         }
     }
 }

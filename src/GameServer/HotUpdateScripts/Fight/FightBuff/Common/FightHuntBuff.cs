@@ -80,6 +80,7 @@ namespace HotUpdateScripts
                 float addHp = hp - currHp;
                 if (addHp < 2)
                     return;
+                OwnerRole.ReceiveCure(FromRole, addHp);
                 ComModifyHealth comHp = new ComModifyHealth();
                 comHp.from = FromRole.Data.Rid;
                 comHp.to = OwnerRole.Data.Rid;
