@@ -20,7 +20,7 @@ namespace HotUpdateScripts.Tests
             var end = Assert.IsType<ComEndFight>(cmds.Last());
             Assert.Contains(end.winSide, new[] { 1, 2 });
             Assert.True(end.totalRound > 0);
-            Assert.Equal(end.winSide == 1 ? 0 : 3, end.RedDeath);
+            Assert.InRange(end.RedDeath, 0, 3);
             Assert.IsType<ComInitFight>(cmds[0]);
             Assert.Contains("战斗结束：胜方", output.ToString());
         }

@@ -303,5 +303,56 @@ namespace HotUpdateScripts.Tests
             Assert.Equal(20000 - 2000 * 1000 / 1140f, blue.CurrentHealth.Hp.Value, 0);
             Assert.Equal(17000, red.CurrentHealth.Value);
         }
+
+        [Fact]
+        public void BuffSkillsAddMoveAndRemoveBuffs()
+        {
+            fight.SetLastSeletTarget(1, 11);
+            ally.AddSkill(10006);
+            ally.EmitSkill(10006, 11);
+            Assert.Equal(1442.92f * 0.5f, ((FightShieldBuff)BuffOf(ally, 30009)).ShieldValue.Value, 0);
+
+            red.GetAfterAtk(20202).Emit();
+            red.GetAfterAtk(20203).Emit();
+            Assert.Equal(1200 * 0.5f * 1.5f, ((FightShieldBuff)BuffOf(red, 30009)).ShieldValue.Value);
+
+            Give(blue, blue, 30014);
+            red.GetAfterAtk(20210).Emit();
+            Assert.NotNull(BuffOf(red, 30014));
+            Assert.Null(BuffOf(blue, 30014));
+
+            Give(blue, red, 30008);
+            red.GetAfterAtk(20208).Emit();
+            Assert.Null(BuffOf(red, 30008));
+            Assert.NotNull(BuffOf(blue, 30008));
+
+            Give(blue, ally, 30004);
+            red.GetAfterAtk(20209).Emit();
+            Assert.Null(BuffOf(ally, 30004));
+            Assert.NotNull(BuffOf(blue, 30004));
+            Assert.Null(BuffOf(blue2, 30004));
+
+            Give(red, blue, 30003, 1, 1);
+            red.GetAfterAtk(20205).Emit();
+            Assert.Equal(2, BuffOf(blue, 30003).Round);
+
+            Give(blue, ally, 30001);
+            Give(blue, ally, 30007);
+            red.GetAfterAtk(20207).Emit();
+            Assert.Null(BuffOf(ally, 30001));
+            Assert.NotNull(BuffOf(ally, 30007));
+        }
+
+        [Fact]
+        public void AFailedEffectRunsTheFailFollowUp()
+        {
+            Give(blue, blue, 30005);
+            float operate = blue.Data.Operate.Value;
+
+            red.GetAfterAtk(20212).Emit(blue);
+
+            Assert.Null(BuffOf(blue, 30003));
+            Assert.Equal(operate - 30, blue.Data.Operate.Value, 1);
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace HotUpdateScripts
                 return;
 
             //buffid，BuffType
-            var buffList = buffId > 1000 ? TriggerPassiveTarget.Data.BuffStore.GetBuffList(buffId) : TriggerPassiveTarget.Data.BuffStore.GetBuffListByTypes(new List<BuffType>{(BuffType)buffId});
+            var buffList = buffId > 1000 ? TriggerPassiveTarget.Data.BuffStore.GetBuffList(buffId) ?? new List<FightBuff>() : TriggerPassiveTarget.Data.BuffStore.GetBuffListByTypes(new List<BuffType>{(BuffType)buffId});
             for (int i = 0; i < num && i < buffList.Count; i++)
             {
                 var buff = buffList[i];
