@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using cfg.Game;
+using GameProto;
+using HotUpdateScripts;
+using Xunit;
+using static HotUpdateScripts.Tests.TestBattle;
+
+namespace HotUpdateScripts.Tests
+{
+    public class TargetTests
+    {
+        private readonly FightBase fight;
+        private readonly FightRole red;
+
+        public TargetTests()
+        {
+            (_, fight, _) = Start(Info(new List<BattleRole> { Role(1, "H004", 130, 10001), Role(2, "H004", 90, 10001) },
+                new List<BattleRole> { Role(11, "H004", 100, 10001), Role(12, "H004", 80, 10001) }));
+            red = Find(fight, 1);
+        }
+
+        private List<int> Targets(int from, string where = null, string order = "", int limit = 0)
+        {
+            var conf = new SkillAfteratkData { Id = 29999, Type = SkillEffectType.Damage, From = from, Order = order, Limit = limit };
+            if (where != null) conf.Where.Add(where);
+            var (emit, roles) = FightTarget.GetAfterSkillTarget(new FightAfterSkill(red, conf));
+            return emit ? roles.Select(r => r.Data.Rid).ToList() : null;
+        }
+
+        [Fact]
+        public void FromPicksTheSideTheSkillNames()
+        {
+            Find(fight, 2).ReceiveDamage(Find(fight, 11), 50000);
+            fight.SetLastSeletTarget(1, 12);
+
+            Assert.Equal(new[] { 1 }, Targets(1));
+            Assert.Equal(new[] { 11, 12 }, Targets(2));
+            Assert.Equal(new[] { 1 }, Targets(3));
+            Assert.Equal(new[] { 12, 11 }, Targets(4));
+            Assert.Empty(Targets(5));
+            Assert.Equal(new[] { 2 }, Targets(13));
+            Assert.Equal(new[] { 1, 2 }, Targets(14));
+        }
+
+        [Fact]
+        public void WhereFiltersTargetsOrStopsTheSkill()
+        {
+            Find(fight, 12).ReceiveDamage(red, 12000);
+            fight.TotalRound = 5;
+
+            Assert.Equal(new[] { 12 }, Targets(2, "EnemyHpproless=500"));
+            Assert.Equal(new[] { 11 }, Targets(2, "EnemyHpproGreater=500"));
+            Assert.Null(Targets(2, "SelfHasBuff=30002"));
+            Assert.Equal(new[] { 11, 12 }, Targets(2, "RoundGreater=3"));
+            Assert.Null(Targets(2, "RoundLess=5"));
+        }
+
+        [Fact]
+        public void OrderSortsAndLimitCuts()
+        {
+            Find(fight, 11).ReceiveDamage(red, 1000);
+            Find(fight, 12).Data.BuffStore.Attach(red.GetAfterAtk(20201), 30002, 1000, 1, 2);
+
+            Assert.Equal(new[] { 12, 11 }, Targets(2, order: "PropertyUp=4"));
+            Assert.Equal(new[] { 11, 12 }, Targets(2, order: "PropertyDown=13"));
+            Assert.Equal(new[] { 12, 11 }, Targets(2, order: "HasBuffUp=0"));
+            Assert.Equal(new[] { 11 }, Targets(2, order: "PropertyDown=13", limit: 1));
+        }
+    }
+}
