@@ -97,7 +97,7 @@ namespace HotUpdateScripts.Tests
             info.buleflist[1].backupteam.Add(Role(25, "H004", 100, 10001));
             info.redflist[0].team[0].property["atk"] = 5000;
 
-            var transfer = Program_Play(info, out var cmds);
+            var transfer = Play(info, "", out var cmds);
 
             Assert.Contains(cmds, c => c is ComDeleteRole d && d.to == 11);
             var wave2 = cmds.OfType<ComInitFight>().Last();
@@ -112,7 +112,7 @@ namespace HotUpdateScripts.Tests
         public void TheRecordHoldsTheInfoAndEveryCommand()
         {
             var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001) }, new List<BattleRole> { Role(11, "H004", 100, 10001) });
-            var transfer = Program_Play(info, out _);
+            var transfer = Play(info, "", out _);
 
             var state = FightCmdUtil.ProtoDeSerialize<BattleStateInfo>(FightCmdUtil.ProtoSerialize(transfer.GetStateInfo()));
 
@@ -120,14 +120,6 @@ namespace HotUpdateScripts.Tests
             Assert.Equal(Enumerable.Range(1, state.outCmds.Count).Select(i => (uint)i), state.outCmds.Select(c => c.index));
             Assert.NotEmpty(state.inputCmds);
             Assert.All(state.inputCmds, c => Assert.Equal(nameof(ComWaitInputSkill), c.cmdtype));
-        }
-
-        private static TransferBase Program_Play(BattleInfo info, out List<object> cmds)
-        {
-            Load();
-            var transfer = HotUpdateScripts.Example.Program.Play(info, new StringReader(""), new StringWriter());
-            cmds = Flatten(transfer.GetStateInfo().outCmds);
-            return transfer;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace HotUpdateScripts.Tests
             var fragile = Role(2, "H004", 90, 10001);
             fragile.currhp = fragile.property["hp"] = 1000;
             var info = Info(new List<BattleRole> { strong, fragile }, new List<BattleRole> { Role(11, "H004", 120, 10001), Role(12, "H004", 80, 10001) });
-            info.redflist[0].backupteam.Add(Role(5, "H004", 100, 10001));
+            info.redflist[0].backupteam.Add(Role(5, "H004", 100, 10001, 90011));
             info.tasks = new[] { 101, 102, 103, 104, 105, 106 };
 
             var cmds = Play(info, "10001 11\n10001 2\n");
@@ -33,7 +33,8 @@ namespace HotUpdateScripts.Tests
             Assert.Equal(new[] { 1, 2 }, cmds.OfType<ComTeachTask>().Where(t => t.id == 101).Select(t => t.count));
             var create = cmds.OfType<ComCreateRoles>().Single();
             Assert.Equal(new[] { 5 }, create.roles.Select(r => r.tid));
-            Assert.Contains(cmds.Skip(cmds.IndexOf(create)), c => c is ComSkillAtk a && a.from == 5);
+            Assert.Equal(90011, cmds.Skip(cmds.IndexOf(create)).OfType<ComSkillAtk>().First().skillid);
+            Assert.Contains(cmds.Skip(cmds.IndexOf(create)), c => c is ComSkillAtk a && a.from == 5 && a.skillid == 10001);
             var end = cmds.Skip(cmds.FindLastIndex(c => c is ComStopAction)).ToList();
             Assert.Contains(end, c => c is ComTeachTask t && t.id == 15);
             Assert.Contains(end, c => c is ComStory s && s.storyId == 9002);

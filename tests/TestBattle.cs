@@ -16,12 +16,10 @@ namespace HotUpdateScripts.Tests
     /// </summary>
     static class TestBattle
     {
-        public static readonly List<string> Errors = new List<string>();
-
         static TestBattle()
         {
             FightDebug.logAction = log => { };
-            FightDebug.errorAction = log => Errors.Add(log.ToString());
+            FightDebug.errorAction = log => { };
             Program.LoadTables(Path.Combine(AppContext.BaseDirectory, "data"));
         }
 
@@ -73,9 +71,16 @@ namespace HotUpdateScripts.Tests
         /// </summary>
         public static List<object> Play(BattleInfo info, string input = "", StringWriter output = null)
         {
+            Play(info, input, out var cmds, output);
+            return cmds;
+        }
+
+        public static TransferBase Play(BattleInfo info, string input, out List<object> cmds, StringWriter output = null)
+        {
             Load();
             var transfer = Program.Play(info, new StringReader(input), output ?? new StringWriter());
-            return Flatten(transfer.GetStateInfo().outCmds);
+            cmds = Flatten(transfer.GetStateInfo().outCmds);
+            return transfer;
         }
 
         public static List<object> Flatten(IEnumerable<BattleCmd> cmds)

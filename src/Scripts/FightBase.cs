@@ -38,6 +38,8 @@ namespace HotUpdateScripts
 
         private ComSkillAtk curSkillLog;
         private ComSkillAfterAtk curSkillAfterAtk;
+        //技能中触发的技能（如援军入场的战前技能），结束后回到外层技能的记录
+        private Stack<(ComSkillAtk, ComSkillAfterAtk)> outerSkillLogs = new Stack<(ComSkillAtk, ComSkillAfterAtk)>();
 
         public static Tables GC;
 
@@ -755,6 +757,8 @@ namespace HotUpdateScripts
 
         public void SetMainSkillLog(ComSkillAtk skillAtk)
         {
+            if (curSkillLog != null)
+                outerSkillLogs.Push((curSkillLog, curSkillAfterAtk));
             curSkillLog = skillAtk;
         }
 
@@ -778,10 +782,12 @@ namespace HotUpdateScripts
 
         public void SendMainSkillLog()
         {
-            BattleCmd battleCmd = FightCmdUtil.GetBattleCmd(curSkillLog);
-			FightLog.OnFightCmdOut(battleCmd);
+            var skillLog = curSkillLog;
             curSkillLog = null;
             curSkillAfterAtk = null;
+            if (outerSkillLogs.Count > 0)
+                (curSkillLog, curSkillAfterAtk) = outerSkillLogs.Pop();
+            SendCmd(skillLog);
         }
         public void SetMainSkillParam(int param)
         {
