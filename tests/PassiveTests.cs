@@ -87,9 +87,11 @@ namespace HotUpdateScripts.Tests
         [InlineData(3, false)]
         public void SuitEquipmentAndCaptainSkillsApplyBeforeTheBattle(int playType, bool captain)
         {
-            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001), Role(2, "H004", 90, 10001) }, new List<BattleRole> { Role(11, "H004", 100, 10001) });
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001), Role(2, "H004", 90, 10001) }, new List<BattleRole> { Role(11, "H004", 100, 10001), Role(12, "H004", 95, 10001) });
             info.ptype = playType;
             info.redflist[0].leadpos = 1;
+            info.buleflist[0].leadpos = 2;
+            info.buleflist[0].team[1].captainSkill = 90002;
             info.redflist[0].team[0].mainSuitSkill = 90001;
             info.redflist[0].team[0].equipSkill.Add(new BattleSkill { skillID = 90004, skillLv = 1 });
             info.redflist[0].team[0].captainSkill = 90002;
@@ -99,7 +101,7 @@ namespace HotUpdateScripts.Tests
             var before = cmds.TakeWhile(c => !(c is ComStartFight)).ToList();
             Assert.Contains(before, c => c is ComMondifyBuff b && b.to == 1 && b.buffId == 30002);
             Assert.Contains(before, c => c is ComMondifyBuff b && b.to == 1 && b.buffId == 30019);
-            Assert.Equal(captain ? 2 : 0, before.Count(c => c is ComMondifyBuff b && b.buffId == 30014));
+            Assert.Equal(captain ? new[] { 1, 2, 11, 12 } : new int[0], before.OfType<ComMondifyBuff>().Where(b => b.buffId == 30014).Select(b => b.to).OrderBy(to => to));
         }
     }
 }

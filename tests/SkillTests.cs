@@ -127,6 +127,18 @@ namespace HotUpdateScripts.Tests
         }
 
         [Fact]
+        public void ASkillsHealBonusAppliesToThatSkill()
+        {
+            var (transfer, fight, scene) = Start(Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10003) }, new List<BattleRole> { Tank(11, 10001) }));
+            var healer = Find(fight, 1);
+            healer.Data.Skill2TreAdd.AddBuff(100);
+            var heal = healer.GetAfterAtk(20101);
+            heal.SourceSkillId = 10003;
+
+            Assert.Equal(800 * 1.1f * 1.1f, FightDps.GetFightCure(heal, healer).finalTre, 1);
+        }
+
+        [Fact]
         public void ActionValueSkillsMoveOperateAndGiveTheNextTurn()
         {
             var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10018), Role(2, "H004", 100, 10001) },

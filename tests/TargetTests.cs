@@ -15,8 +15,10 @@ namespace HotUpdateScripts.Tests
 
         public TargetTests()
         {
-            (_, fight, _) = Start(Info(new List<BattleRole> { Role(1, "H004", 130, 10001), Role(2, "H004", 90, 10001) },
-                new List<BattleRole> { Role(11, "H004", 100, 10001), Role(12, "H004", 80, 10001) }));
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001), Role(2, "H004", 90, 10001) },
+                new List<BattleRole> { Role(11, "H004", 100, 10001), Role(12, "H004", 80, 10001) });
+            info.buleflist[0].team[1].monsterid = 7;
+            (_, fight, _) = Start(info);
             red = Find(fight, 1);
         }
 
@@ -54,6 +56,7 @@ namespace HotUpdateScripts.Tests
             Assert.Null(Targets(2, "SelfHasBuff=30002"));
             Assert.Equal(new[] { 11, 12 }, Targets(2, "RoundGreater=3"));
             Assert.Null(Targets(2, "RoundLess=5"));
+            Assert.Equal(new[] { 12 }, Targets(2, "EnemyMonsterID=7"));
         }
 
         [Fact]
