@@ -79,14 +79,13 @@ namespace cfg.Game
         public List<BuffType> CoexistCheckArgu { get; set; } = new List<BuffType>();
     }
 
-    public class SkillPassiveData
+    /// <summary>
+    /// 被动与全局事件共有的列：监听的事件及其检查条件（EventChecker.Init）
+    /// </summary>
+    public abstract class FightEventCheckData
     {
         public int Id { get; set; }
-        public string Type { get; set; } = "";
         public FightEventType When { get; set; }
-        public int PasPr { get; set; } = 1000;
-        public int MaxEmitTimes { get; set; } = 1;
-        public List<int> Callback { get; set; } = new List<int>();
         public List<string> AddCon { get; set; } = new List<string>();
         public string FromCheck { get; set; } = "";
         public string TargetCheck { get; set; } = "";
@@ -95,10 +94,16 @@ namespace cfg.Game
         public string BuffCheck { get; set; } = "";
     }
 
-    public class FightGlobalEventData
+    public class SkillPassiveData : FightEventCheckData
     {
-        public int Id { get; set; }
-        public FightEventType When { get; set; }
+        public string Type { get; set; } = "";
+        public int PasPr { get; set; } = 1000;
+        public int MaxEmitTimes { get; set; } = 1;
+        public List<int> Callback { get; set; } = new List<int>();
+    }
+
+    public class FightGlobalEventData : FightEventCheckData
+    {
         public int Count { get; set; } = 1;
         public int LoopTime { get; set; }
         /// <summary>
@@ -106,12 +111,6 @@ namespace cfg.Game
         /// </summary>
         public int Execution { get; set; }
         public List<string> Args { get; set; } = new List<string>();
-        public List<string> AddCon { get; set; } = new List<string>();
-        public string FromCheck { get; set; } = "";
-        public string TargetCheck { get; set; } = "";
-        public string MainSkillCheck { get; set; } = "";
-        public string AfterSkillCheck { get; set; } = "";
-        public string BuffCheck { get; set; } = "";
         public string FightEndCheck { get; set; } = "";
     }
 
