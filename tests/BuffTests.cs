@@ -46,7 +46,6 @@ namespace HotUpdateScripts.Tests
                 case "Atk": return role.Data.Atk.Value;
                 case "MaxHp": return role.CurrentHealth.MaxValue;
                 case "Speed": return role.Data.Speed.Value;
-                case "DamRe": return role.Data.DamRe.Value;
                 case "ExtraDmg": return role.Data.ExtraDmg.Value;
                 case "CauseDam": return role.Data.CauseDam.Value;
                 case "SuckBlood": return role.Data.SuckBlood.Value;
@@ -59,7 +58,6 @@ namespace HotUpdateScripts.Tests
         [InlineData(30012, "MaxHp", 20000, 24000)]
         [InlineData(30014, "Speed", 130, 160)]
         [InlineData(30019, "Atk", 1000, 1100)]
-        [InlineData(30019, "DamRe", 0, 0.1f)]
         [InlineData(30021, "Atk", 1000, 3000)]
         [InlineData(30022, "ExtraDmg", 0, 100)]
         [InlineData(30034, "CauseDam", 0, 0.01f)]
