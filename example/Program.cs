@@ -83,14 +83,19 @@ namespace HotUpdateScripts.Example
             transfer.Init(info, scene, new FightBase());
             transfer.StartFight();
             bool inputEnded = false;
+            var skills = new List<int>();
             while (scene.Pending.Count > 0)
             {
                 var cmd = scene.Pending.Dequeue();
                 var com = FightCmdUtil.PasreCmd(cmd);
                 output.WriteLine($"{cmd.index,5} {Describe(com)}");
-                if (com is ComWaitInputSkill wait)
+                if (com is ComStartAction start)
                 {
-                    inputEnded = Input(transfer, wait, input, output, inputEnded);
+                    skills = start.skillInfo.ConvertAll(info => info.skillId);
+                }
+                else if (com is ComWaitInputSkill wait)
+                {
+                    inputEnded = Input(transfer, wait, skills, input, output, inputEnded);
                 }
                 else if (com is ComEndFight end)
                 {
@@ -103,7 +108,7 @@ namespace HotUpdateScripts.Example
             return transfer;
         }
 
-        private static bool Input(TransferBase transfer, ComWaitInputSkill wait, TextReader input, TextWriter output, bool inputEnded)
+        private static bool Input(TransferBase transfer, ComWaitInputSkill wait, List<int> skills, TextReader input, TextWriter output, bool inputEnded)
         {
             while (true)
             {
@@ -132,6 +137,12 @@ namespace HotUpdateScripts.Example
                     }
                     choice.skillId = skillId;
                     choice.target = targetRid;
+                    //界面只提供行动角色自己的技能
+                    if (FightBase.GC.SkillAtk.Get(skillId, 1) != null && !skills.Contains(skillId))
+                    {
+                        output.WriteLine($"角色没有技能 {skillId}");
+                        continue;
+                    }
                 }
                 bool accepted = false;
                 transfer.OnFightCmdInput(FightCmdUtil.GetBattleCmd(choice), res => accepted = res);

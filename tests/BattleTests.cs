@@ -57,8 +57,9 @@ namespace HotUpdateScripts.Tests
                 new List<BattleRole> { Role(11, "H004", 100, 10001) });
             var output = new StringWriter();
 
-            var cmds = Play(info, "99999 11\n\n", output);
+            var cmds = Play(info, "10005 11\n99999 11\n\n", output);
 
+            Assert.Contains("角色没有技能 10005", output.ToString());
             Assert.Contains("指令被拒绝：技能 99999", output.ToString());
             Assert.Equal(10002, cmds.OfType<ComSkillAtk>().First().skillid);
         }
@@ -81,6 +82,7 @@ namespace HotUpdateScripts.Tests
         public void SurrenderEndsTheBattleForTheOtherSide()
         {
             var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001) }, new List<BattleRole> { Role(11, "H004", 100, 10001) });
+            info.tasks = new[] { 106 };
 
             var cmds = Play(info, "surrender\n");
 

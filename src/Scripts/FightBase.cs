@@ -336,7 +336,6 @@ namespace HotUpdateScripts
 		public void InitiativeFail(int side)
 		{
 			FightIng = false;
-			Eventer.OnFightEnd.Emit(false);
 			ComEndFight com = new ComEndFight();
 			com.fightId = FightId;
 			com.totalRound = TotalRound;
@@ -350,6 +349,8 @@ namespace HotUpdateScripts
 			{
 				return role.Data.Side == 2 && !role.Data.ALive;
 			}).Count;
+			EndCmd = com;
+			Eventer.OnFightEnd.Emit(false);
 			FightDebug.Log("=========战斗结束=========");
 			Clear(com);
 		}
