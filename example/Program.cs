@@ -63,14 +63,18 @@ namespace HotUpdateScripts.Example
                 Console.WriteLine($"技能检查：{errors.Count} 个错误");
                 return errors.Count == 0 ? 0 : 1;
             }
-            var info = JsonSerializer.Deserialize<BattleInfo>(File.ReadAllText(target), JsonOptions);
-            Play(info, Console.In, Console.Out);
+            Play(LoadBattle(target), Console.In, Console.Out);
             return 0;
         }
 
         public static void LoadTables(string dataDir)
         {
             FightBase.GC = new Tables(file => File.ReadAllText(Path.Combine(dataDir, file + ".json")));
+        }
+
+        public static BattleInfo LoadBattle(string path)
+        {
+            return JsonSerializer.Deserialize<BattleInfo>(File.ReadAllText(path), JsonOptions);
         }
 
         /// <summary>

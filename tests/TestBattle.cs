@@ -62,8 +62,7 @@ namespace HotUpdateScripts.Tests
 
         public static BattleInfo LoadExample()
         {
-            return System.Text.Json.JsonSerializer.Deserialize<BattleInfo>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "battle.json")),
-                new System.Text.Json.JsonSerializerOptions { Converters = { new System.Text.Json.Serialization.JsonStringEnumConverter() } });
+            return Program.LoadBattle(Path.Combine(AppContext.BaseDirectory, "battle.json"));
         }
 
         /// <summary>
