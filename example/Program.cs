@@ -87,7 +87,7 @@ namespace HotUpdateScripts.Example
             transfer.Init(info, scene, new FightBase());
             transfer.StartFight();
             bool inputEnded = false;
-            var skills = new List<int>();
+            var skills = new List<ComSkillInfo>();
             while (scene.Pending.Count > 0)
             {
                 var cmd = scene.Pending.Dequeue();
@@ -95,7 +95,7 @@ namespace HotUpdateScripts.Example
                 output.WriteLine($"{cmd.index,5} {Describe(com)}");
                 if (com is ComStartAction start)
                 {
-                    skills = start.skillInfo.ConvertAll(info => info.skillId);
+                    skills = start.skillInfo;
                 }
                 else if (com is ComWaitInputSkill wait)
                 {
@@ -112,7 +112,7 @@ namespace HotUpdateScripts.Example
             return transfer;
         }
 
-        private static bool Input(TransferBase transfer, ComWaitInputSkill wait, List<int> skills, TextReader input, TextWriter output, bool inputEnded)
+        private static bool Input(TransferBase transfer, ComWaitInputSkill wait, List<ComSkillInfo> skills, TextReader input, TextWriter output, bool inputEnded)
         {
             while (true)
             {
@@ -141,10 +141,21 @@ namespace HotUpdateScripts.Example
                     }
                     choice.skillId = skillId;
                     choice.target = targetRid;
-                    //界面只提供行动角色自己的技能
-                    if (FightBase.GC.SkillAtk.Get(skillId, 1) != null && !skills.Contains(skillId))
+                    //界面只提供行动角色自己能放的技能：冷却中的不提供，沉默时只提供普攻
+                    var skill = skills.Find(info => info.skillId == skillId);
+                    if (FightBase.GC.SkillAtk.Get(skillId, 1) != null && skill == null)
                     {
                         output.WriteLine($"角色没有技能 {skillId}");
+                        continue;
+                    }
+                    if (skill?.cd > 0)
+                    {
+                        output.WriteLine($"技能冷却中 {skillId}");
+                        continue;
+                    }
+                    if (skill != null && skill != skills[0] && ((FightBase)transfer.Logic).LastActionRole.Data.BuffStore.HasBuffTypes.Contains(cfg.Game.BuffType.CantSkill))
+                    {
+                        output.WriteLine($"沉默中只能普攻 {skills[0].skillId}");
                         continue;
                     }
                 }

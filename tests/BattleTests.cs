@@ -64,6 +64,22 @@ namespace HotUpdateScripts.Tests
             Assert.Equal(10002, cmds.OfType<ComSkillAtk>().First().skillid);
         }
 
+        [Theory]
+        [InlineData(10002, "10002 11\n\n10002 11\n10001 11\n", "技能冷却中 10002", 3, 11)]
+        [InlineData(10017, "10017 11\n10009 1\n10001 1\n", "沉默中只能普攻 10001", 2, 1)]
+        public void ASkillCoolingDownOrSilencedIsRefusedAndAskedAgain(int redSkill, string input, string refusal, int round, int target)
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001, redSkill) },
+                new List<BattleRole> { Role(11, "H004", 100, 10001, 10009) });
+            var output = new StringWriter();
+
+            var cmds = Play(info, input, output);
+
+            Assert.Contains(refusal, output.ToString());
+            var played = cmds.SkipWhile(c => !(c is ComWaitInputSkill w && w.curRound == round)).OfType<ComSkillAtk>().First();
+            Assert.Equal((10001, target), (played.skillid, played.target));
+        }
+
         [Fact]
         public void AStaleRoundIsRejected()
         {
