@@ -36,9 +36,12 @@ namespace HotUpdateScripts.Tests
         [Fact]
         public void BeatBackPassiveStrikesTheAttackerBack()
         {
-            var turn = Turn(Fight(100, 10001, 90012), 11);
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 90012) }, new List<BattleRole> { Role(11, "H004", 115, 10001), Role(12, "H004", 90, 10001) });
+
+            var turn = Turn(Play(info, "10001 12\n"), 11);
 
             Assert.Contains(turn, c => c is ComSkillAtk a && a.from == 1 && a.skillid == 10001 && a.target == 11);
+            Assert.Contains(turn, c => c is ComModifyHealth h && h.from == 1 && h.to == 11);
         }
 
         [Fact]

@@ -731,6 +731,7 @@ namespace HotUpdateScripts
                 return;
 
             FightDebug.Log($"角色【{role.Data.Rid}】释放被动触发主动技{skillId}");
+            SetLastSeletTarget(role.Data.Side, target);
             if (role.Data.Skills.TryGetValue(skillId, out var skill))
             {
                 skill.BeatBack = true;
