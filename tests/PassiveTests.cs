@@ -85,6 +85,15 @@ namespace HotUpdateScripts.Tests
             Assert.Contains(turn, c => c is ComModifyHealth h && h.to == 11 && System.Math.Abs(h.num + 432.88f) < 1);
         }
 
+        [Fact]
+        public void AnEquipmentSkillMissingFromTheTablesIsSkipped()
+        {
+            var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10002) }, new List<BattleRole> { Role(11, "H004", 100, 10001) });
+            info.redflist[0].team[0].equipSkill.Add(new BattleSkill { skillID = 99999, skillLv = 1 });
+
+            Assert.IsType<ComEndFight>(Play(info).Last());
+        }
+
         [Theory]
         [InlineData(1, true)]
         [InlineData(3, false)]

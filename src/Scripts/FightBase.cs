@@ -469,6 +469,7 @@ namespace HotUpdateScripts
         {
             FightDebug.Log($"添加套装技能{skillId} lv={lv}");
             var skill = role.AddSkill(skillId, lv) as FightSkill;
+            if (skill == null) return;
             if (skill.SkillConf.Type == (int)SkillType.Suit)
             {
                 skill.Emit(0);
@@ -487,7 +488,7 @@ namespace HotUpdateScripts
                 if (role.Data.Captain && role.Data.CaptainSkillId != 0)
                 {
                     var skill = role.AddSkill(role.Data.CaptainSkillId) as FightSkill;
-                    if (skill.SkillConf.Type == (int)SkillType.Captain)
+                    if (skill?.SkillConf.Type == (int)SkillType.Captain)
                     {
                         skill.Emit(0);
                     }
@@ -842,7 +843,7 @@ namespace HotUpdateScripts
                 if (role.Data.Captain && role.Data.CaptainSkillId != 0)
                 {
                     var skill = role.AddSkill(role.Data.CaptainSkillId) as FightSkill;
-                    if (skill.SkillConf.Type == (int)SkillType.Captain)
+                    if (skill?.SkillConf.Type == (int)SkillType.Captain)
                     {
                         skill.Emit(0);
                     }

@@ -73,8 +73,8 @@ namespace HotUpdateScripts
             }
             foreach (Skill sinfo in Data.SkillsInfo)
             {
-                AddSkill(sinfo.skillid, sinfo.lv);
-                ShowKills.Add(sinfo.skillid);
+                if (AddSkill(sinfo.skillid, sinfo.lv) != null)
+                    ShowKills.Add(sinfo.skillid);
             }
         }
 
@@ -84,6 +84,7 @@ namespace HotUpdateScripts
             if (skillConfig == null)
             {
                 FightDebug.Error($"找不到技能配置 ID={skillId},Lv={skillLv}");
+                return null;
             }
             if (!Data.Skills.TryGetValue(skillId, out FightSkill curSkill))
             {
