@@ -46,7 +46,8 @@ namespace HotUpdateScripts.Tests
                 var text = File.ReadAllText(Path.Combine(data, file + ".json"));
                 if (file == "skill_atk")
                     text = text.Replace("\n]", ",\n{ \"Id\": 10998, \"Level\": 1, \"Type\": 1, \"Target\": 2, \"Act\": \"a\", \"ChildSkill\": { \"Id\": [29998] } }," +
-                        "\n{ \"Id\": 10999, \"Level\": 1, \"Type\": 1, \"Target\": 2, \"Act\": \"a\", \"ChildSkill\": { \"Id\": [29999] } }\n]");
+                        "\n{ \"Id\": 10999, \"Level\": 1, \"Type\": 1, \"Target\": 2, \"Act\": \"a\", \"ChildSkill\": { \"Id\": [29999] } }," +
+                        "\n{ \"Id\": 10997, \"Level\": 1, \"Type\": 1, \"Target\": 2, \"Act\": \"a\", \"ChildSkill\": { \"Id\": [] } }\n]");
                 if (file == "skill_afteratk")
                     text = text.Replace("\n]", ",\n{ \"Id\": 29999, \"Type\": \"Buff\", \"Argu\": [30001, 1000, 1], \"From\": 4 }\n]");
                 return text;
@@ -57,11 +58,12 @@ namespace HotUpdateScripts.Tests
 
                 var errors = FightSkillCheck.AllSkillCheck();
 
-                Assert.Equal(2, errors.Count);
+                Assert.Equal(3, errors.Count);
                 Assert.StartsWith("主技能ID=10998:", errors[0]);
                 Assert.Contains("子技能29998配置不存在", errors[0]);
                 Assert.StartsWith("主技能ID=10999:", errors[1]);
                 Assert.Contains("ID=29999,AddBuff类型参数", errors[1]);
+                Assert.Equal("主技能ID=10997:ChildSkill不能为空", errors[2]);
             }
             finally
             {

@@ -70,11 +70,11 @@ public class FightSkillCheck
 
                 AfterSkillCheck(afterSkill);
             }
+        }
 
-            if (sb.Length > 0)
-            {
-                ErrorSkills.Add($"主技能ID={skillAtk.Id}:" + sb.ToString());
-            }
+        if (sb.Length > 0)
+        {
+            ErrorSkills.Add($"主技能ID={skillAtk.Id}:" + sb.ToString());
         }
     }
 
