@@ -113,6 +113,8 @@ namespace HotUpdateScripts.Tests
             var second = new List<BattleRole> { Role(21, "H004", 100, 10001) };
             var info = Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10005) }, new List<BattleRole> { Role(11, "H004", 100, 10001) }, second);
             info.buleflist[1].backupteam.Add(Role(25, "H004", 100, 10001));
+            info.buleflist[1].leadpos = 1;
+            second[0].captainSkill = 90002;
             info.redflist[0].team[0].property["atk"] = 5000;
 
             var transfer = Play(info, "", out var cmds);
@@ -121,6 +123,7 @@ namespace HotUpdateScripts.Tests
             var wave2 = cmds.OfType<ComInitFight>().Last();
             Assert.Equal(2, wave2.curWave);
             Assert.Equal(new[] { 21 }, wave2.roles.Select(r => r.tid));
+            Assert.Contains(cmds.Skip(cmds.IndexOf(wave2)), c => c is ComMondifyBuff b && b.to == 21 && b.buffId == 30014);
             Assert.Contains(cmds, c => c is ComSkillAtk atk && atk.from == 1 && atk.target == 21);
             Assert.Equal(new[] { 25 }, ((FightBase)transfer.Logic).EnemyBackup.Select(r => r.tid));
             Assert.Equal(1, Assert.IsType<ComEndFight>(cmds.Last()).winSide);
@@ -138,6 +141,9 @@ namespace HotUpdateScripts.Tests
             Assert.Equal(Enumerable.Range(1, state.outCmds.Count).Select(i => (uint)i), state.outCmds.Select(c => c.index));
             Assert.NotEmpty(state.inputCmds);
             Assert.All(state.inputCmds, c => Assert.Equal(nameof(ComWaitInputSkill), c.cmdtype));
+
+            var (started, _, scene) = Start(info);
+            Assert.Equal(scene.Pending.Peek().index, started.GetStateInfo().outCmds.Last().index);
         }
     }
 }

@@ -319,10 +319,18 @@ namespace HotUpdateScripts.Tests
             Assert.NotNull(BuffOf(red, 30014));
             Assert.Null(BuffOf(blue, 30014));
 
+            Give(blue, blue, 30012);
+            Give(blue, blue, 30019);
+            new FightStealBuffSkill(red, new SkillAfteratkData { Id = 20210, Type = SkillEffectType.BuffSteal, Argu = { 0, -1, 1 } }).Emit(blue);
+            Assert.Single(blue.Data.BuffStore.GetBuffListByFilter(buff => buff.BuffConf.Effect == 0));
+
+            var removedFrom = new List<int>();
+            fight.Eventer.Register(FightEventType.BuffEndDel, (checker, skill) => removedFrom.Add(checker.Target.Data.Rid));
             Give(blue, red, 30008);
             red.GetAfterAtk(20208).Emit();
             Assert.Null(BuffOf(red, 30008));
             Assert.NotNull(BuffOf(blue, 30008));
+            Assert.Equal(new[] { 1 }, removedFrom);
 
             Give(blue, ally, 30004);
             red.GetAfterAtk(20209).Emit();

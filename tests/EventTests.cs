@@ -19,7 +19,7 @@ namespace HotUpdateScripts.Tests
             fragile.currhp = fragile.property["hp"] = 1000;
             var info = Info(new List<BattleRole> { strong, fragile }, new List<BattleRole> { Role(11, "H004", 120, 10001), Role(12, "H004", 80, 10001) });
             info.redflist[0].backupteam.Add(Role(5, "H004", 100, 10001, 90011));
-            info.tasks = new[] { 101, 102, 103, 104, 105, 106 };
+            info.tasks = new[] { 101, 102, 103, 104, 105, 106, 15 };
 
             var cmds = Play(info, "10001 11\n10001 2\n");
 

@@ -37,10 +37,17 @@ namespace HotUpdateScripts.Tests
             var combo = FirstSkill(Play(Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10004) }, new List<BattleRole> { Tank(11, 10001) })), 10004);
             var smash = FirstSkill(Play(Info(new List<BattleRole> { Role(1, "H004", 130, 10001, 10005) }, new List<BattleRole> { Tank(11, 10001) })), 10005);
 
-            // 伤害，百分比追击(+存活人数修正)，双属性追击，伤害转嫁，额外追击
-            Assert.Equal(new[] { 1154.34f, 184.21f, 114.04f, 506.29f, 499.74f }, Damage(combo, 11), new Near());
+            // 伤害，百分比追击(目标方无人阵亡，无修正)，双属性追击，伤害转嫁，额外追击
+            Assert.Equal(new[] { 1154.34f, 175.44f, 114.04f, 506.29f, 499.74f }, Damage(combo, 11), new Near());
             // 伤害(+20%修正)，附加重击(无视防御，之后自身攻击+20%)，真实伤害(当前生命10%)，限伤追击，限伤重击
             Assert.Equal(new[] { 1385.21f, 831.58f, 8577.47f, 240f, 1200f }, Damage(smash, 11), new Near());
+
+            // 百分比追击按目标方阵亡人数修正：每阵亡一人 +5%
+            var (_, fight, _) = Start(Info(new List<BattleRole> { Role(1, "H004", 130, 10001) }, new List<BattleRole> { Tank(11, 10001), Role(12, "H004", 90, 10001) }));
+            var chase = Find(fight, 1).GetAfterAtk(20003);
+            float alive = FightDps.GetFightDamage(chase, Find(fight, 11)).finalDmg;
+            Find(fight, 12).ReceiveDamage(Find(fight, 1), 50000);
+            Assert.Equal(alive * 1.05f, FightDps.GetFightDamage(chase, Find(fight, 11)).finalDmg, 1);
         }
 
         [Fact]

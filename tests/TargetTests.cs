@@ -22,11 +22,11 @@ namespace HotUpdateScripts.Tests
             red = Find(fight, 1);
         }
 
-        private List<int> Targets(int from, string where = null, string order = "", int limit = 0)
+        private List<int> Targets(int from, string where = null, string order = "", int limit = 0, int source = 0)
         {
             var conf = new SkillAfteratkData { Id = 29999, Type = SkillEffectType.Damage, From = from, Order = order, Limit = limit };
             if (where != null) conf.Where.Add(where);
-            var (emit, roles) = FightTarget.GetAfterSkillTarget(new FightAfterSkill(red, conf));
+            var (emit, roles) = FightTarget.GetAfterSkillTarget(new FightAfterSkill(red, conf) { SourceSkillId = source });
             return emit ? roles.Select(r => r.Data.Rid).ToList() : null;
         }
 
@@ -43,6 +43,9 @@ namespace HotUpdateScripts.Tests
             Assert.Empty(Targets(5));
             Assert.Equal(new[] { 2 }, Targets(13));
             Assert.Equal(new[] { 1, 2 }, Targets(14));
+
+            red.ReceiveDamage(Find(fight, 12), 50000);
+            Assert.Equal(new[] { 12 }, Targets(15));
         }
 
         [Fact]
@@ -57,6 +60,11 @@ namespace HotUpdateScripts.Tests
             Assert.Equal(new[] { 11, 12 }, Targets(2, "RoundGreater=3"));
             Assert.Null(Targets(2, "RoundLess=5"));
             Assert.Equal(new[] { 12 }, Targets(2, "EnemyMonsterID=7"));
+
+            var parent = red.GetAfterAtk(20002);
+            parent.Targets = new List<FightRole> { Find(fight, 11), Find(fight, 12) };
+            Assert.Equal(new[] { 12 }, Targets(9, "EnemyHpproless=500", source: 20002));
+            Assert.Equal(new[] { 11, 12 }, parent.Targets.Select(r => r.Data.Rid));
         }
 
         [Fact]

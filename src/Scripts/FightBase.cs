@@ -367,7 +367,7 @@ namespace HotUpdateScripts
             {
                 if (string.IsNullOrEmpty(role.heroID))
                     continue;
-                roles.Add(BattleRoleToRoleData(role, 0, side, PlayType));
+                roles.Add(BattleRoleToRoleData(role, format.leadpos, side, PlayType));
                 initCom.roles.Add(role);
             }
 
@@ -375,7 +375,7 @@ namespace HotUpdateScripts
             {
                 if (string.IsNullOrEmpty(role.heroID))
                     continue;
-                roles.Add(BattleRoleToRoleData(role, 0, side, PlayType));
+                roles.Add(BattleRoleToRoleData(role, format.leadpos, side, PlayType));
                 initCom.roles.Add(role);
             }
 
@@ -650,18 +650,21 @@ namespace HotUpdateScripts
         { 
             FightRole roleA = null;
             FightRole roleB = null;
+            //行动值相同的角色随机先后：每次排序每个角色只取一次随机数，比较结果才前后一致
+            var tieRands = new Dictionary<FightRole, int>();
+            int TieRand(FightRole role) => tieRands.TryGetValue(role, out var rand) ? rand : tieRands[role] = Rand(1, 100);
             Roles.Sort((a, b) =>
             {
                 int r = -a.Data.Operate.Value.CompareTo(b.Data.Operate.Value);
                 if (r != 0)
                     return r;
-                else if (Rand(1, 100) < 50)
+                else if (TieRand(a) != TieRand(b))
                 {
-                    return -1;
+                    return TieRand(a).CompareTo(TieRand(b));
                 }
                 else
                 {
-                    return 1;
+                    return a.Data.Rid.CompareTo(b.Data.Rid);
                 }
             });
             for (int i = 0; i < Roles.Count; i++)

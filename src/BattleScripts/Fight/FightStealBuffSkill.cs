@@ -26,7 +26,7 @@ namespace HotUpdateScripts
                     int cnt = 0;
                     target.Data.BuffStore.ForEach((buff) =>
                     {
-                        if (buff.BuffConf.Effect == effectType && cnt < singleCnt)
+                        if (buff.BuffConf.Effect == effectType && cnt < singleCnt && curCnt < totalCnt)
                         {
                             (var tipsType, _) = OwnerRole.Data.BuffStore.Attach(this, buff.BuffConf.Id, 1000, buff.OverlapNum, buff.AlwaysExist ? -1 : buff.Round, 0f, true);
                             bool suc = tipsType == EffectTipsType.Success;
@@ -34,7 +34,7 @@ namespace HotUpdateScripts
 
                             curCnt++;
                             cnt++;
-                            takeEffect = suc;
+                            takeEffect |= suc;
                         }
                     });
 

@@ -267,7 +267,7 @@ public class FightSkillCheck
 
                 break;
             case SkillEffectType.增益状态更多时回复:
-                if (arg.Count % 2 != 0 && arg.Count < 4)
+                if (arg.Count % 2 != 0 || arg.Count < 4)
                 {
                     errorLog =
                         $"子技能{skillAfteratk.Id}效果参数不对，效果类型={skillAfteratk.Type}[层数][回合数] [buffId][概率]...[buffId][概率]最少四个参数";

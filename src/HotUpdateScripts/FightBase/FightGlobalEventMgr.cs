@@ -17,7 +17,7 @@ namespace HotUpdateScripts
         {
             foreach (var item in events)
             {
-                if (item == 0) continue;
+                if (item == 0 || EventDic.ContainsKey(item)) continue;
                 var config = FightBase.GC.FightGlobalEvent.Get(item);
                 EventDic.Add(item, new FightEventEntity(config, this));
             }

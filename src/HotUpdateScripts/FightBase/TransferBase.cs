@@ -152,6 +152,7 @@ namespace HotUpdateScripts
             BattleStateInfo state = new BattleStateInfo();
             state.info = BattleInfo;
             state.outCmds.AddRange(outCmds);
+            if (currentCmd != null) state.outCmds.Add(currentCmd);
             state.outCmds.AddRange(cacheCmds);
             state.inputCmds.AddRange(inputCmds);
             return state;

@@ -1003,7 +1003,7 @@ namespace HotUpdateScripts
             int num = 0;
             foreach (var item in roles)
             {
-                if (item.Data.Side == dps.to.Data.Side && item.Data.ALive)
+                if (item.Data.Side == dps.to.Data.Side && !item.Data.ALive)
                     num++;
             }
             if (num == 0) return;

@@ -48,8 +48,8 @@ namespace HotUpdateScripts
                     {
                         if (skill.AfterSkillConf.From == 9) //选择连接父子链表上层子技能的目标
                         {
-                            if (skill.OwnerRole.Data.AfterSkills.TryGetValue(skill.SourceSkillId, out var masterSkill)) return masterSkill.Targets;
-                            if (skill.OwnerRole.Data.Skills.TryGetValue(skill.SourceSkillId, out var masterSkill2)) return masterSkill2.CurChildTargets;
+                            if (skill.OwnerRole.Data.AfterSkills.TryGetValue(skill.SourceSkillId, out var masterSkill)) return new List<FightRole>(masterSkill.Targets);
+                            if (skill.OwnerRole.Data.Skills.TryGetValue(skill.SourceSkillId, out var masterSkill2)) return new List<FightRole>(masterSkill2.CurChildTargets);
                         }
                         else if (skill.AfterSkillConf.From == 10) //选择连接父子链表上层子技能的目标的敌对阵营目标
                         {
@@ -134,7 +134,7 @@ namespace HotUpdateScripts
                     {
                         var targetId= actionRole.LastAttacks[i];
                         var target = actionRole.FightBase.Roles.Find(r => r.Data.Rid == targetId);
-                        if (target != null && actionRole.Data.ALive)
+                        if (target != null && target.Data.ALive)
                         {
                             return new List<FightRole>{target};   
                         }
@@ -436,13 +436,11 @@ namespace HotUpdateScripts
                 switch (key)
                 {
                     case "Rand":
-                        roles.Sort((role1, role2) =>
+                        for (int i = roles.Count - 1; i > 0; i--)
                         {
-                            if (role1.FightBase.Rand(1, 100) < 50)
-                                return -1;
-                            else
-                                return 1;
-                        });
+                            int j = roles[i].FightBase.Rand(0, i);
+                            (roles[i], roles[j]) = (roles[j], roles[i]);
+                        }
                         return roles;
                     case "PropertyUp":
                         if (!int.TryParse(value, out int proType))

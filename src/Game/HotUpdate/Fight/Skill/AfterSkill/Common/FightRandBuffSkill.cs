@@ -30,7 +30,7 @@ namespace HotUpdateScripts
                 {
                     id = SkillArgs[i++];
                     cur += SkillArgs[i++];
-                    if (randNum < cur)
+                    if (randNum <= cur)
                         break;
 
                 }

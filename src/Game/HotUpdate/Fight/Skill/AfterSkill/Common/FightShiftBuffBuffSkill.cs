@@ -37,7 +37,7 @@ namespace HotUpdateScripts
                     buff.End(this);
                     OwnerRole.FightBase.Eventer.OnAddBuffEnd.Emit(target, target, buff.BuffConf.Id, success,
                         AfterSkillConf.Id, result.Item2, this);
-                    OwnerRole.FightBase.Eventer.OnRemoveBuffEnd.Emit(OwnerRole, target, buff.BuffConf.Id,true,AfterSkillConf.Id,buff.EffectNum, this);
+                    OwnerRole.FightBase.Eventer.OnRemoveBuffEnd.Emit(OwnerRole, OwnerRole, buff.BuffConf.Id,true,AfterSkillConf.Id,buff.EffectNum, this);
                     
                     takeeffect=success;
                 }
