@@ -90,6 +90,7 @@ namespace HotUpdateScripts
                 if (!find && buff.BuffConf.BuffType == pType)
                 {
                     buf = buff;
+                    find = true;
                 }
             });
             return buf;
@@ -123,7 +124,7 @@ namespace HotUpdateScripts
                 foreach (var item in buffList)
                 {                    
                     item.OverlapNum += numVal;
-                    if (item.OverlapNum > maxNum) { item.OverlapNum = buffConf.OverlayTimes; }
+                    if (item.OverlapNum > maxNum) { item.OverlapNum = maxNum; }
                     tNum = item.OverlapNum;
                     item.Round = round;
                     item.Activate(param); //叠加时触发一次
@@ -216,8 +217,8 @@ namespace HotUpdateScripts
             var sourceRole = skill.OwnerRole;
             if (!buffConf.AddEffect) return true;
             float addRate = (sourceRole.Data.EffectHit.Fixed + FightDps.GetRoleSkillHitAdd(skill).Fixed - OwnerRole.Data.EfectResist.Fixed).Scalar;
-            if (addRate < 200) addRate = 200;  //降低到20%的几率被抵抗
-            return addRate < OwnerRole.FightBase.Rand(1, 1000);
+            if (addRate < 200) addRate = 200;  //被抵抗时最低保留20%的命中几率
+            return addRate >= OwnerRole.FightBase.Rand(1, 1000);
         }
 
         /// <summary>
@@ -397,6 +398,7 @@ namespace HotUpdateScripts
         public void Clear()
         {
             Buffs.Clear();
+            HasBuffTypes.Clear();
         }
     }
 }

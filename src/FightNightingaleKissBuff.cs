@@ -33,14 +33,14 @@ namespace HotUpdateScripts
             FightDps.DmgFormulas(data);
             OwnerRole.FightBase.Eventer.OnCalcDmgEffect.Emit(FromRole, from, 0, logger);
             FightDps.Exec_BeHitReceiveDmgBuff(data);
-            OwnerRole.ReceiveDamage(FromRole, data.finalDmg);
+            from.ReceiveDamage(FromRole, data.finalDmg);
             
             var cmd = new ComModifyHealth();
             cmd.from = FromRole.Data.Rid;
-            cmd.to = OwnerRole.Data.Rid;
+            cmd.to = from.Data.Rid;
             cmd.num = data.finalDmg * (-1);
-            cmd.nhp = OwnerRole.CurrentHealth.Value;
-            cmd.mhp = OwnerRole.CurrentHealth.MaxValue;
+            cmd.nhp = from.CurrentHealth.Value;
+            cmd.mhp = from.CurrentHealth.MaxValue;
             OwnerRole.FightBase.SendCmd(cmd);
         }
 

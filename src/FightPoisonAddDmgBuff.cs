@@ -21,7 +21,7 @@ namespace HotUpdateScripts
                 }
             });
             if (count == 0) return;
-            var Add = EffectNum * BuffConf.EffectArgu[0];
+            var Add = EffectNum * BuffConf.EffectArgu[1];
             dps.finalDmgAadd.AddAppend(Add);
         }
     }

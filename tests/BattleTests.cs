@@ -30,11 +30,13 @@ namespace HotUpdateScripts.Tests
         {
             var info = Info(new List<BattleRole> { Role(1, "H004", 100, 10001), Role(2, "H004", 140, 10001) },
                 new List<BattleRole> { Role(11, "H004", 120, 10001), Role(12, "H004", 90, 10001) });
+            info.buleflist[0].team[1].currhp = 3000;
 
             var cmds = Play(info);
 
             var order = cmds.OfType<ComStartAction>().Take(4).Select(c => c.from);
             Assert.Equal(new[] { 2, 11, 1, 12 }, order);
+            Assert.Equal(12, cmds.OfType<ComSkillAtk>().First().target);
         }
 
         [Fact]

@@ -117,6 +117,18 @@ namespace HotUpdateScripts.Tests
             Assert.Equal(EffectTipsType.Resist, Give(blue, red, 30015).tips);
             Assert.Equal(EffectTipsType.Resist, red.Data.BuffStore.Attach(red.GetAfterAtk(20201), 30002, 0, 1, 2).Item1);
             Assert.Equal(EffectTipsType.Success, blue.Data.BuffStore.Attach(red.GetAfterAtk(20201), 30001, 1000, 1, 2, 0, true).Item1);
+
+            var poison = FightBase.GC.SkillBuff.Get(30001);
+            red.Data.EffectHit.SetBase(1000);
+            poison.AddEffect = true;
+            try
+            {
+                Assert.Equal(EffectTipsType.Success, Give(red, blue2, 30001).tips);
+            }
+            finally
+            {
+                poison.AddEffect = false;
+            }
         }
 
         [Fact]
@@ -178,6 +190,17 @@ namespace HotUpdateScripts.Tests
         }
 
         [Fact]
+        public void HealthStaysWithinAFallingMaximum()
+        {
+            FightProperty.TrySetValue(red, (int)AttributeType.CurrMaxHpPro, 1.5f, true);
+            red.ReceiveDamage(blue, 25000);
+
+            FightProperty.TrySetValue(red, (int)AttributeType.CurrMaxHpPro, 1.5f, false);
+
+            Assert.Equal((20000, 20000), (red.CurrentHealth.MaxValue, red.CurrentHealth.Value));
+        }
+
+        [Fact]
         public void FeisiKeepsTheHolderAtOneHealth()
         {
             Give(blue, red, 30011);
@@ -236,15 +259,16 @@ namespace HotUpdateScripts.Tests
         }
 
         [Fact]
-        public void NightingaleKissHurtsTheHolderWhenTheEnemyHitsIt()
+        public void NightingaleKissHurtsTheEnemyThatHitsTheHolder()
         {
-            Give(red, blue, 30031);
-            Hit(blue2, red);
-            Assert.Equal(20000, blue.CurrentHealth.Value);
+            Give(blue2, blue, 30031);
+            Hit(red, blue2);
+            Assert.Equal(20000, red.CurrentHealth.Value);
 
             Hit(red, blue);
 
-            Assert.Equal(20000 - 1442.92f - 1442.92f * 0.3f * 1000 / 1140, blue.CurrentHealth.Hp.Value, 0);
+            Assert.Equal(20000 - 1442.92f, blue.CurrentHealth.Hp.Value, 0);
+            Assert.Equal(20000 - 1442.92f * 0.3f * 1000 / 1140, red.CurrentHealth.Hp.Value, 0);
         }
 
         [Fact]
@@ -255,6 +279,18 @@ namespace HotUpdateScripts.Tests
             red.GetAfterAtk(20201).Emit(blue);
 
             Assert.Equal(3, BuffOf(blue, 30001).Round);
+
+            var conf = FightBase.GC.SkillBuff.Get(30018);
+            var argu = conf.EffectArgu;
+            conf.EffectArgu = new List<int> { 2 };
+            try
+            {
+                Give(red, ally, 30018);
+            }
+            finally
+            {
+                conf.EffectArgu = argu;
+            }
         }
 
         [Fact]

@@ -77,6 +77,14 @@ namespace HotUpdateScripts.Tests
             Assert.Equal(new[] { 11, 12 }, Targets(2, order: "PropertyDown=13"));
             Assert.Equal(new[] { 12, 11 }, Targets(2, order: "HasBuffUp=0"));
             Assert.Equal(new[] { 11 }, Targets(2, order: "PropertyDown=13", limit: 1));
+
+            var changed = new List<int>();
+            fight.Eventer.Register(FightEventType.RoleProChange, (checker, skill) => changed.Add(checker.ProType));
+            FightProperty.TrySetValue(Find(fight, 12), (int)AttributeType.CriticalBuff, 100, true);
+            FightProperty.TrySetValue(Find(fight, 12), (int)AttributeType.EffectiveHitBuff, 100, true);
+            Assert.Equal(new[] { 12, 11 }, Targets(2, order: "PropertyUp=30"));
+            Assert.Equal(new[] { 12, 11 }, Targets(2, order: "PropertyUp=32"));
+            Assert.Equal(new[] { (int)PropertyType.Critical, (int)PropertyType.EffectiveHit }, changed);
         }
     }
 }

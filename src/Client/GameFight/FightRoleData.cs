@@ -102,7 +102,7 @@ public class FightRoleData
             HeroID = pData.HeroID;
             Rid = pData.Rid;
             Name = pData.Name;
-            MaxHp = new AttributeNumeric(pData.Hp.Value);
+            MaxHp = new AttributeNumeric(pData.MaxHp.Value);
             Hp = new FixedNumeric(pData.Hp.Value);
             Atk = new AttributeNumeric(pData.Atk.Value);
             Speed = new AttributeNumeric(pData.Speed.Value);

@@ -103,9 +103,8 @@ namespace HotUpdateScripts
 
         public override bool Equals(object o)
         {
-            float other;
-            if (o != null && float.TryParse(o.ToString(), out other))
-                return Scalar == other;
+            if (o is FixedPoint other)
+                return rawValue == other.rawValue;
             return false;
         }
 

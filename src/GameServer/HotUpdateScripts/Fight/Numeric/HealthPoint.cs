@@ -47,7 +47,7 @@ namespace HotUpdateScripts
             }
             else
             {
-                int lost = diff * -1 > Value ? 0 : diff * -1;
+                int lost = diff * -1 > Value ? Math.Max(0, Value - newMax) : diff * -1;
                 Minus(lost);
             }
         }
@@ -59,7 +59,7 @@ namespace HotUpdateScripts
 
         public void Minus(float value)
         {
-            value = Math.Min(value, Value);
+            value = Math.Min(value, Hp.Value);
             Hp.Minus(value);
         }
 

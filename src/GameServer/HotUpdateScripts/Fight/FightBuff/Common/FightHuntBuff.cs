@@ -79,7 +79,10 @@ namespace HotUpdateScripts
             {
                 float addHp = hp - currHp;
                 if (addHp < 2)
+                {
+                    End(null);
                     return;
+                }
                 OwnerRole.ReceiveCure(FromRole, addHp);
                 ComModifyHealth comHp = new ComModifyHealth();
                 comHp.from = FromRole.Data.Rid;

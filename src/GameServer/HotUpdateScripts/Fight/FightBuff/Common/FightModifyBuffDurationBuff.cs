@@ -17,7 +17,7 @@ namespace HotUpdateScripts
         public override void OnActivate(float param)
         {
             List<int> EffArgus = BuffConf.EffectArgu;
-            if (EffArgus.Count < 1)
+            if (EffArgus.Count < 2)
             {
                 FightDebug.Error(String.Format("buff效果参数配置错误 ID={0},参数[buff效果类型][修改持续时间]", BuffConf.Id));
                 return;

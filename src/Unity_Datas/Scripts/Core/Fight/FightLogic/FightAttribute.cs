@@ -45,14 +45,14 @@ namespace HotUpdateScripts
 
                 //Critical
                 case (int)AttributeType.CriticalBuff:
-                    return role.Data.Critical.BuffProValue;
+                    return role.Data.Critical.BuffValue;
                 case (int)AttributeType.CriticalPowerBuff:
-                    return role.Data.CriticalPower.BuffProValue;
+                    return role.Data.CriticalPower.BuffValue;
 
                 case (int)AttributeType.EffectiveHitBuff:
-                    return role.Data.EffectHit.BuffProValue;
+                    return role.Data.EffectHit.BuffValue;
                 case (int)AttributeType.EfectResistBuff:
-                    return role.Data.EfectResist.BuffProValue;
+                    return role.Data.EfectResist.BuffValue;
 
                 case (int)AttributeType.OperateBase:
                     return role.Data.Operate.BaseValue;
@@ -352,7 +352,7 @@ namespace HotUpdateScripts
                 case (int)AttributeType.EffectiveHitBuff:
                     proValue = role.Data.EffectHit;
                     proNumeric = role.Data.EffectHit.BuffValue;
-                    chgPro = PropertyType.CriticalPowerBuff;
+                    chgPro = PropertyType.EffectiveHit;
                     break;
                 case (int)AttributeType.EfectResistBuff:
                     proValue = role.Data.EfectResist;
