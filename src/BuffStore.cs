@@ -144,33 +144,33 @@ namespace HotUpdateScripts
             }
             else
             {
-                var neBuff = CreateBuff(buffConf.BuffType);
-                neBuff.Round = round;
-                neBuff.BufParNum = buffConf.BufParNum;
-                neBuff.BuffConf = buffConf;
-                neBuff.OverlapNum = Math.Min((int)buffConf.OverlayTimes, numVal);
-                neBuff.AfterSkillId = pSkill.AfterSkillConf.Id;
-                neBuff.FromRole = pSkill.OwnerRole;
-                neBuff.OwnerRole = OwnerRole;
-                tNum = neBuff.OverlapNum;
-                buffList.Add(neBuff);  
-                neBuff.Init();
-                neBuff.Activate(param);
+                var newBuff = CreateBuff(buffConf.BuffType);
+                newBuff.Round = round;
+                newBuff.BufParNum = buffConf.BufParNum;
+                newBuff.BuffConf = buffConf;
+                newBuff.OverlapNum = Math.Min((int)buffConf.OverlayTimes, numVal);
+                newBuff.AfterSkillId = pSkill.AfterSkillConf.Id;
+                newBuff.FromRole = pSkill.OwnerRole;
+                newBuff.OwnerRole = OwnerRole;
+                tNum = newBuff.OverlapNum;
+                buffList.Add(newBuff);  
+                newBuff.Init();
+                newBuff.Activate(param);
                 
                 if (!string.IsNullOrEmpty(buffConf.BuffIcon))
                 {
                     var cmd = new ComMondifyBuff();
                     cmd.to = OwnerRole.Data.Rid;
-                    cmd.gid = neBuff.GId;
+                    cmd.gid = newBuff.GId;
                     cmd.buffId = id;
-                    cmd.overlapNum = neBuff.OverlapNum;
+                    cmd.overlapNum = newBuff.OverlapNum;
                     cmd.operate = (int)BuffOpretaType.Add;
-                    if (neBuff is FightShieldBuff)
-                        cmd.param = (neBuff as FightShieldBuff).ShieldValue.Value;
+                    if (newBuff is FightShieldBuff)
+                        cmd.param = (newBuff as FightShieldBuff).ShieldValue.Value;
                     OwnerRole.FightBase.SendCmd(cmd);
                 }
                 HasBuffTypes.Add(buffConf.BuffType);
-                if (neBuff.NeedHpSync())
+                if (newBuff.NeedHpSync())
                 {
                     var cmd = new ComModifyHealth();
                     cmd.to = OwnerRole.Data.Rid;
@@ -341,7 +341,7 @@ namespace HotUpdateScripts
                 case (BuffType)95: return new FightProBuff(28, true);
                 case (BuffType)96: return new FightHorusEyeBuff();
                 case (BuffType)97: return new FightLifeDeathBookBuff();
-                case (BuffType)98: return new FightbuffCountAddDmgBuff();
+                case (BuffType)98: return new FightBuffCountAddDmgBuff();
                 //hero004
                 case (BuffType)99: return new FightOnCritAddDmgBuff();
                 case (BuffType)100: return new FightPoisonAddDmgBuff();

@@ -18,7 +18,7 @@ namespace HotUpdateScripts
         public int modifyType;
         public ISkill skillLog;
         public AttributeNumeric dmgAdd = new AttributeNumeric(1000);
-        public AttributeNumeric finalDmgAadd = new AttributeNumeric(1000);
+        public AttributeNumeric finalDmgAdd = new AttributeNumeric(1000);
         public AttributeNumeric CriCalDmgAdd = new AttributeNumeric(0);
         public float finalDmg;
 
@@ -29,9 +29,9 @@ namespace HotUpdateScripts
 
     public class TreData : IDps
     {
-        public AttributeNumeric treAadd = new AttributeNumeric(1000); //治疗加成概率
-        public AttributeNumeric beTreAadd = new AttributeNumeric(1000); //受到治疗加成
-        public AttributeNumeric finalTreAadd = new AttributeNumeric(1000); //最终治疗加成
+        public AttributeNumeric treAdd = new AttributeNumeric(1000); //治疗加成概率
+        public AttributeNumeric beTreAdd = new AttributeNumeric(1000); //受到治疗加成
+        public AttributeNumeric finalTreAdd = new AttributeNumeric(1000); //最终治疗加成
         public ISkill skillLog;
         public float baseTre;
         public float finalTre;

@@ -16,8 +16,8 @@ namespace HotUpdateScripts
         public int ProType;
         protected FightBase FightBase;
 
-        protected Action<ISkill> Hander;
-        protected Action<EventChecker, ISkill> CustomHander;
+        protected Action<ISkill> Handler;
+        protected Action<EventChecker, ISkill> CustomHandler;
         protected FightRole OwnerRole;
         protected Func<bool> preCheck;
 
@@ -43,14 +43,14 @@ namespace HotUpdateScripts
         /// <summary>
         /// 自定义事件
         /// </summary>
-        /// <param name="customHander"></param>
-        public void Init(Action<EventChecker, ISkill> customHander)
+        /// <param name="customHandler"></param>
+        public void Init(Action<EventChecker, ISkill> customHandler)
         {
-            CustomHander = customHander;
+            CustomHandler = customHandler;
         }
 
         //监听角色被动
-        public void Init(cfg.Game.SkillPassiveData cfg, Func<bool> preEmitCheck, Action<ISkill> hander, FightRole role)
+        public void Init(cfg.Game.SkillPassiveData cfg, Func<bool> preEmitCheck, Action<ISkill> handler, FightRole role)
         {
             foreach (var item in cfg.AddCon)
                 AddConArgs.Add(FightUtils.StrToKV(item));
@@ -60,7 +60,7 @@ namespace HotUpdateScripts
             AfterSkillArgs = FightUtils.StrToKV(cfg.AfterSkillCheck);
             BuffArgs = FightUtils.StrToKV(cfg.BuffCheck);
 
-            Hander = hander;
+            Handler = handler;
             OwnerRole = role;
             preCheck = preEmitCheck;
             friendSide = OwnerRole.Data.Side;
@@ -69,7 +69,7 @@ namespace HotUpdateScripts
             log = $"被动{cfg.Id}事件{cfg.When}";
         }
         //监听全局事件
-        public void Init(cfg.Game.FightGlobalEventData cfg, Action<ISkill> hander)
+        public void Init(cfg.Game.FightGlobalEventData cfg, Action<ISkill> handler)
         {
             foreach (var item in cfg.AddCon)
                 AddConArgs.Add(FightUtils.StrToKV(item));
@@ -79,7 +79,7 @@ namespace HotUpdateScripts
             AfterSkillArgs = FightUtils.StrToKV(cfg.AfterSkillCheck);
             BuffArgs = FightUtils.StrToKV(cfg.BuffCheck);
             FightEndArgs = FightUtils.StrToKV(cfg.FightEndCheck);
-            Hander = hander;
+            Handler = handler;
 
             friendSide = 1;
             enemySide = 2;
@@ -89,9 +89,9 @@ namespace HotUpdateScripts
 
         protected void Check(ISkill skill = null)
         {
-            if (CustomHander != null)
+            if (CustomHandler != null)
             {
-                CustomHander(this, skill);
+                CustomHandler(this, skill);
             }
             else
             {
@@ -293,7 +293,7 @@ namespace HotUpdateScripts
 
         public void OnEvent(ISkill skill)
         {
-            Hander(skill);
+            Handler(skill);
         }
 
         public void Reset()

@@ -37,7 +37,7 @@ namespace HotUpdateScripts
             FightBase = fightBase;
         }
 
-        public EventChecker Register(FightEventType type, System.Action<EventChecker, ISkill> customHander)
+        public EventChecker Register(FightEventType type, System.Action<EventChecker, ISkill> customHandler)
         {
             EventChecker eventChecker = null;
             switch (type)
@@ -45,82 +45,82 @@ namespace HotUpdateScripts
                 case FightEventType.None:
                     break;
                 case FightEventType.FightStart:
-                    eventChecker = OnFightStart.On(customHander);
+                    eventChecker = OnFightStart.On(customHandler);
                     break;
                 case FightEventType.RoundStart:
-                    eventChecker = OnRoundStart.On(customHander);
+                    eventChecker = OnRoundStart.On(customHandler);
                     break;
                 case FightEventType.SkillStart:
-                    eventChecker = OnSkillStart.On(customHander);
+                    eventChecker = OnSkillStart.On(customHandler);
                     break;
                 case FightEventType.BeforeDamage:
-                    eventChecker = OnPreDamage.On(customHander);
+                    eventChecker = OnPreDamage.On(customHandler);
                     break;
                 case FightEventType.BeforeBuffAdd:
-                    eventChecker = OnPreAddBuff.On(customHander);
+                    eventChecker = OnPreAddBuff.On(customHandler);
                     break;
                 case FightEventType.BeforeBuffDel:
-                    eventChecker = OnPreRemoveBuff.On(customHander);
+                    eventChecker = OnPreRemoveBuff.On(customHandler);
                     break;
                 case FightEventType.BeforeTherapy:
-                    eventChecker = OnPreTre.On(customHander);
+                    eventChecker = OnPreTre.On(customHandler);
                     break;
                 case FightEventType.NormalDmg:
-                    eventChecker = OnNormalDmg.On(customHander);
+                    eventChecker = OnNormalDmg.On(customHandler);
                     break;
                 case FightEventType.LostHold:
-                    eventChecker = OnLostHold.On(customHander);
+                    eventChecker = OnLostHold.On(customHandler);
                     break;
                 case FightEventType.CriCal:
-                    eventChecker = OnCriCal.On(customHander);
+                    eventChecker = OnCriCal.On(customHandler);
                     break;
                 case FightEventType.UnderStand:
-                    eventChecker = OnUnderStand.On(customHander);
+                    eventChecker = OnUnderStand.On(customHandler);
                     break;
                 case FightEventType.CalcDmgEffect:
-                    eventChecker = OnCalcDmgEffect.On(customHander);
+                    eventChecker = OnCalcDmgEffect.On(customHandler);
                     break;
                 case FightEventType.LostShield:
-                    eventChecker = OnLostShield.On(customHander);
+                    eventChecker = OnLostShield.On(customHandler);
                     break;
                 case FightEventType.DeathDmg:
-                    eventChecker = OnDeathDmg.On(customHander);
+                    eventChecker = OnDeathDmg.On(customHandler);
                     break;
                 case FightEventType.Kill:
-                    eventChecker = OnKill.On(customHander);
+                    eventChecker = OnKill.On(customHandler);
                     break;
                 case FightEventType.Damage:
-                    eventChecker = OnDamage.On(customHander);
+                    eventChecker = OnDamage.On(customHandler);
                     break;
                 case FightEventType.TherapyEnd:
-                    eventChecker = OnTreEnd.On(customHander);
+                    eventChecker = OnTreEnd.On(customHandler);
                     break;
                 case FightEventType.BuffEndDel:
-                    eventChecker = OnRemoveBuffEnd.On(customHander);
+                    eventChecker = OnRemoveBuffEnd.On(customHandler);
                     break;
                 case FightEventType.BuffEndAdd:
-                    eventChecker = OnAddBuffEnd.On(customHander);
+                    eventChecker = OnAddBuffEnd.On(customHandler);
                     break;
                 case FightEventType.SkillEnd:
-                    eventChecker = OnSkillEnd.On(customHander);
+                    eventChecker = OnSkillEnd.On(customHandler);
                     break;
                 case FightEventType.RoundEnd:
-                    eventChecker = OnRoundEnd.On(customHander);
+                    eventChecker = OnRoundEnd.On(customHandler);
                     break;
                 case FightEventType.ShieldEnd:
-                    eventChecker = OnShieldEnd.On(customHander);
+                    eventChecker = OnShieldEnd.On(customHandler);
                     break;
                 case FightEventType.CurHpChange:
-                    eventChecker = OnCurHpChange.On(customHander);
+                    eventChecker = OnCurHpChange.On(customHandler);
                     break;
                 case FightEventType.RoleProChange:
-                    eventChecker = OnRoleProChange.On(customHander);
+                    eventChecker = OnRoleProChange.On(customHandler);
                     break;
                 case FightEventType.FightEnd:
-                    eventChecker = OnFightEnd.On(customHander);
+                    eventChecker = OnFightEnd.On(customHandler);
                     break;
                 case FightEventType.WaitInputSkill:
-                    eventChecker = OnWaitInputSkill.On(customHander);
+                    eventChecker = OnWaitInputSkill.On(customHandler);
                     break;
             }
             if (eventChecker != null)
@@ -130,7 +130,7 @@ namespace HotUpdateScripts
             return eventChecker;
         }
         //监听全局事件
-        public EventChecker Register(FightGlobalEventData cfg, System.Action<ISkill> hander)
+        public EventChecker Register(FightGlobalEventData cfg, System.Action<ISkill> handler)
         {
             EventChecker eventChecker = null;
             switch (cfg.When)
@@ -138,82 +138,82 @@ namespace HotUpdateScripts
                 case FightEventType.None:
                     break;
                 case FightEventType.FightStart:
-                    eventChecker = OnFightStart.On(cfg, hander);
+                    eventChecker = OnFightStart.On(cfg, handler);
                     break;
                 case FightEventType.RoundStart:
-                    eventChecker = OnRoundStart.On(cfg, hander);
+                    eventChecker = OnRoundStart.On(cfg, handler);
                     break;
                 case FightEventType.SkillStart:
-                    eventChecker = OnSkillStart.On(cfg, hander);
+                    eventChecker = OnSkillStart.On(cfg, handler);
                     break;
                 case FightEventType.BeforeDamage:
-                    eventChecker = OnPreDamage.On(cfg, hander);
+                    eventChecker = OnPreDamage.On(cfg, handler);
                     break;
                 case FightEventType.BeforeBuffAdd:
-                    eventChecker = OnPreAddBuff.On(cfg, hander);
+                    eventChecker = OnPreAddBuff.On(cfg, handler);
                     break;
                 case FightEventType.BeforeBuffDel:
-                    eventChecker = OnPreRemoveBuff.On(cfg, hander);
+                    eventChecker = OnPreRemoveBuff.On(cfg, handler);
                     break;
                 case FightEventType.BeforeTherapy:
-                    eventChecker = OnPreTre.On(cfg, hander);
+                    eventChecker = OnPreTre.On(cfg, handler);
                     break;
                 case FightEventType.NormalDmg:
-                    eventChecker = OnNormalDmg.On(cfg, hander);
+                    eventChecker = OnNormalDmg.On(cfg, handler);
                     break;
                 case FightEventType.LostHold:
-                    eventChecker = OnLostHold.On(cfg, hander);
+                    eventChecker = OnLostHold.On(cfg, handler);
                     break;
                 case FightEventType.CriCal:
-                    eventChecker = OnCriCal.On(cfg, hander);
+                    eventChecker = OnCriCal.On(cfg, handler);
                     break;
                 case FightEventType.UnderStand:
-                    eventChecker = OnUnderStand.On(cfg, hander);
+                    eventChecker = OnUnderStand.On(cfg, handler);
                     break;
                 case FightEventType.CalcDmgEffect:
-                    eventChecker = OnCalcDmgEffect.On(cfg, hander);
+                    eventChecker = OnCalcDmgEffect.On(cfg, handler);
                     break;
                 case FightEventType.LostShield:
-                    eventChecker = OnLostShield.On(cfg, hander);
+                    eventChecker = OnLostShield.On(cfg, handler);
                     break;
                 case FightEventType.DeathDmg:
-                    eventChecker = OnDeathDmg.On(cfg, hander);
+                    eventChecker = OnDeathDmg.On(cfg, handler);
                     break;
                 case FightEventType.Kill:
-                    eventChecker = OnKill.On(cfg, hander);
+                    eventChecker = OnKill.On(cfg, handler);
                     break;
                 case FightEventType.Damage:
-                    eventChecker = OnDamage.On(cfg, hander);
+                    eventChecker = OnDamage.On(cfg, handler);
                     break;
                 case FightEventType.TherapyEnd:
-                    eventChecker = OnTreEnd.On(cfg, hander);
+                    eventChecker = OnTreEnd.On(cfg, handler);
                     break;
                 case FightEventType.BuffEndDel:
-                    eventChecker = OnRemoveBuffEnd.On(cfg, hander);
+                    eventChecker = OnRemoveBuffEnd.On(cfg, handler);
                     break;
                 case FightEventType.BuffEndAdd:
-                    eventChecker = OnAddBuffEnd.On(cfg, hander);
+                    eventChecker = OnAddBuffEnd.On(cfg, handler);
                     break;
                 case FightEventType.SkillEnd:
-                    eventChecker = OnSkillEnd.On(cfg, hander);
+                    eventChecker = OnSkillEnd.On(cfg, handler);
                     break;
                 case FightEventType.RoundEnd:
-                    eventChecker = OnRoundEnd.On(cfg, hander);
+                    eventChecker = OnRoundEnd.On(cfg, handler);
                     break;
                 case FightEventType.ShieldEnd:
-                    eventChecker = OnShieldEnd.On(cfg, hander);
+                    eventChecker = OnShieldEnd.On(cfg, handler);
                     break;
                 case FightEventType.CurHpChange:
-                    eventChecker = OnCurHpChange.On(cfg, hander);
+                    eventChecker = OnCurHpChange.On(cfg, handler);
                     break;
                 case FightEventType.RoleProChange:
-                    eventChecker = OnRoleProChange.On(cfg, hander);
+                    eventChecker = OnRoleProChange.On(cfg, handler);
                     break;
                 case FightEventType.FightEnd:
-                    eventChecker = OnFightEnd.On(cfg, hander);
+                    eventChecker = OnFightEnd.On(cfg, handler);
                     break;
                 case FightEventType.WaitInputSkill:
-                    eventChecker = OnWaitInputSkill.On(cfg, hander);
+                    eventChecker = OnWaitInputSkill.On(cfg, handler);
                     break;
             }
             if (eventChecker != null)
@@ -223,7 +223,7 @@ namespace HotUpdateScripts
             return eventChecker;
         }
         //监听角色被动
-        public EventChecker Register(SkillPassiveData cfg, System.Func<bool> preEmitCheck, System.Action<ISkill> hander, FightRole role)
+        public EventChecker Register(SkillPassiveData cfg, System.Func<bool> preEmitCheck, System.Action<ISkill> handler, FightRole role)
         {
             EventChecker eventChecker = null;
             switch (cfg.When)
@@ -231,82 +231,82 @@ namespace HotUpdateScripts
                 case FightEventType.None:
                     break;
                 case FightEventType.FightStart:
-                    eventChecker = OnFightStart.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnFightStart.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.RoundStart:
-                    eventChecker = OnRoundStart.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnRoundStart.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.SkillStart:
-                    eventChecker = OnSkillStart.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnSkillStart.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.BeforeDamage:
-                    eventChecker = OnPreDamage.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnPreDamage.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.BeforeBuffAdd:
-                    eventChecker = OnPreAddBuff.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnPreAddBuff.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.BeforeBuffDel:
-                    eventChecker = OnPreRemoveBuff.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnPreRemoveBuff.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.BeforeTherapy:
-                    eventChecker = OnPreTre.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnPreTre.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.NormalDmg:
-                    eventChecker = OnNormalDmg.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnNormalDmg.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.LostHold:
-                    eventChecker = OnLostHold.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnLostHold.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.CriCal:
-                    eventChecker = OnCriCal.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnCriCal.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.UnderStand:
-                    eventChecker = OnUnderStand.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnUnderStand.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.CalcDmgEffect:
-                    eventChecker = OnCalcDmgEffect.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnCalcDmgEffect.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.LostShield:
-                    eventChecker = OnLostShield.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnLostShield.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.DeathDmg:
-                    eventChecker = OnDeathDmg.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnDeathDmg.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.Kill:
-                    eventChecker = OnKill.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnKill.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.Damage:
-                    eventChecker = OnDamage.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnDamage.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.TherapyEnd:
-                    eventChecker = OnTreEnd.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnTreEnd.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.BuffEndDel:
-                    eventChecker = OnRemoveBuffEnd.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnRemoveBuffEnd.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.BuffEndAdd:
-                    eventChecker = OnAddBuffEnd.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnAddBuffEnd.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.SkillEnd:
-                    eventChecker = OnSkillEnd.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnSkillEnd.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.RoundEnd:
-                    eventChecker = OnRoundEnd.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnRoundEnd.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.ShieldEnd:
-                    eventChecker = OnShieldEnd.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnShieldEnd.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.CurHpChange:
-                    eventChecker = OnCurHpChange.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnCurHpChange.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.RoleProChange:
-                    eventChecker = OnRoleProChange.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnRoleProChange.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.FightEnd:
-                    eventChecker = OnFightEnd.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnFightEnd.On(cfg, preEmitCheck, handler, role);
                     break;
                 case FightEventType.WaitInputSkill:
-                    eventChecker = OnWaitInputSkill.On(cfg, preEmitCheck, hander, role);
+                    eventChecker = OnWaitInputSkill.On(cfg, preEmitCheck, handler, role);
                     break;
             }
             if (eventChecker != null)

@@ -10,33 +10,33 @@ namespace HotUpdateScripts
         /// 自定义事件
         /// </summary>
         /// <returns></returns>
-        public T On(Action<EventChecker, ISkill> customHander)
+        public T On(Action<EventChecker, ISkill> customHandler)
         {
             var eventChecker = new T();
-            eventChecker.Init(customHander);
+            eventChecker.Init(customHandler);
             listExist.Add(eventChecker);
             return eventChecker;
         }
         //监听事件
-        public T On(cfg.Game.FightGlobalEventData cfg, Action<ISkill> hander)
+        public T On(cfg.Game.FightGlobalEventData cfg, Action<ISkill> handler)
         {
             var eventChecker = new T();
-            eventChecker.Init(cfg, hander);
+            eventChecker.Init(cfg, handler);
             listExist.Add(eventChecker);
             return eventChecker;
         }
         //监听角色被动
-        public T On(cfg.Game.SkillPassiveData cfg, Func<bool> preEmitCheck, Action<ISkill> hander, FightRole role)
+        public T On(cfg.Game.SkillPassiveData cfg, Func<bool> preEmitCheck, Action<ISkill> handler, FightRole role)
         {
             var eventChecker = new T();
-            eventChecker.Init(cfg, preEmitCheck, hander, role);
+            eventChecker.Init(cfg, preEmitCheck, handler, role);
             listExist.Add(eventChecker);
             return eventChecker;
         }
 
-        public void Off(EventChecker hander)
+        public void Off(EventChecker handler)
         {
-            if (!listExist.Remove(hander as T))
+            if (!listExist.Remove(handler as T))
             {
                 FightDebug.Error("移除事件失败, 事件列表中不存在该事件, EvntId: " + this.GetType().Name);
             }

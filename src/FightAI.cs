@@ -17,21 +17,21 @@ namespace HotUpdateScripts
         {
             int skillId = pFightRole.GetNextSkillId();
             SkillAtkData skillData = FightBase.GetSkillConfig(skillId, 1) as SkillAtkData;
-            int target = PredictTarget(pFightRole, skillData, FightBase.GetLastSeletTarget(pFightRole.Data.Side));
+            int target = PredictTarget(pFightRole, skillData, FightBase.GetLastSelectTarget(pFightRole.Data.Side));
             if (target == -1)
             {
                 return;
             }
-            FightBase.SetLastSeletTarget(pFightRole.Data.Side, target);
+            FightBase.SetLastSelectTarget(pFightRole.Data.Side, target);
             FightBase.EmitSkill(skillId, target);
         }
-        public static int GetHeroCampRestraint(int myRaceId, int targerRaceId)
+        public static int GetHeroCampRestraint(int myRaceId, int targetRaceId)
         {
-            if (GetHeroRestraint(myRaceId) == targerRaceId)
+            if (GetHeroRestraint(myRaceId) == targetRaceId)
             {
                 return 1;// 我方种族克对方种族
             }
-            else if (GetHeroRestraint(targerRaceId) == myRaceId)
+            else if (GetHeroRestraint(targetRaceId) == myRaceId)
             {
                 return 3; // 对方种族克我方种族
             }
@@ -87,7 +87,7 @@ namespace HotUpdateScripts
             return targetRole.Data.Rid;
         }
 
-        private FightRole AutoSelectTarget(FightRole currentrRle, int targetSide)
+        private FightRole AutoSelectTarget(FightRole currentRole, int targetSide)
         {
             TempRole.Clear();
 
@@ -121,7 +121,7 @@ namespace HotUpdateScripts
             }
             else
             {
-                var r = TempRole.Find(target => GetHeroCampRestraint(currentrRle.Data.Race, target.Data.Race) == 1);
+                var r = TempRole.Find(target => GetHeroCampRestraint(currentRole.Data.Race, target.Data.Race) == 1);
                 if (r != null)
                 {
                     return r;

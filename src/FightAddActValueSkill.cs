@@ -17,8 +17,8 @@ namespace HotUpdateScripts
             // 这个主逻辑中只有0被调用;第二个参数暂无任何作用，未来也可以有，行动条增加量计算是还是不一样，例如杀死目标行动条增加量更大
             Targets.ForEach(target =>
             {
-                var numba = (int)(pre/10f);
-                var change =  target.ChangeActValue(numba);
+                var value = (int)(pre/10f);
+                var change =  target.ChangeActValue(value);
                 total += change;
                 if (change != 0)
                 {

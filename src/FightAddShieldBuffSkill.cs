@@ -13,7 +13,7 @@ namespace HotUpdateScripts
         protected override void DoLogic()
         {
             FightDebug.Log($"AddBuff类技能执行逻辑...");
-            var buffEffct = SkillArgs[0];
+            var buffEffect = SkillArgs[0];
             var buffPre = SkillArgs[1];
             var id = SkillArgs[2];
             var buffConf = OwnerRole.FightBase.GetSkillConfig(id) as SkillBuffData;
@@ -38,7 +38,7 @@ namespace HotUpdateScripts
                 var has = false;
                 target.Data.BuffStore.ForEach(buff =>
                 {
-                    if (buff.BuffConf.Effect == buffEffct)
+                    if (buff.BuffConf.Effect == buffEffect)
                         has = true;
                 });
                 var attachResult = target.Data.BuffStore.Attach(this, id, randVal, numVal, round, has ? effect * (1 + buffPre / 1000f) : effect);

@@ -6,7 +6,7 @@ namespace HotUpdateScripts
     /// <summary>
     /// 加平均血量治疗类
     /// </summary>
-    class FightAveTreSkill : FightlEffectSkill
+    class FightAveTreSkill : FightEffectSkill
     {
 
 

@@ -43,9 +43,9 @@ namespace HotUpdateScripts
 
         public static Tables GC;
 
-        private int RedLastSeletTarget;
+        private int RedLastSelectTarget;
 
-        private int BlueLastSeletTarget;
+        private int BlueLastSelectTarget;
 
         protected bool FightIng = false;
         public List<FightRole> Roles = new List<FightRole>();
@@ -92,7 +92,7 @@ namespace HotUpdateScripts
             }
         }
 
-        private ComInitFight GreateFightRole()
+        private ComInitFight CreateFightRole()
         {
             var initCom = new ComInitFight();
             initCom.curWave = CurrentWave;
@@ -231,14 +231,14 @@ namespace HotUpdateScripts
         {
 			FightDebug.Log("=========初始化战斗=========");
 			CurrentWave++;
-            var rolesCmd = GreateFightRole();
+            var rolesCmd = CreateFightRole();
             rolesCmd.curWave = CurrentWave;
             SendCmd(rolesCmd);
 
             BeforeStart();
             EmitSuitSkill();
             EmitCaptainSkill();
-            EmitPassiveSkillSkill();
+            EmitPassiveSkill();
             InitRoleSkillInfo();
             InitRoleOperateValue();
 
@@ -496,7 +496,7 @@ namespace HotUpdateScripts
             });
         }
 
-        public void EmitPassiveSkillSkill()
+        public void EmitPassiveSkill()
         {
             FightDebug.Log("计算战前被动技...");
             Roles.ForEach((role) =>
@@ -518,10 +518,10 @@ namespace HotUpdateScripts
                 return -a.Data.Speed.Value.CompareTo(b.Data.Speed.Value);
             });
 
-            var frist = Roles[0].Data.Speed.Value;
+            var firstSpeed = Roles[0].Data.Speed.Value;
             Roles.ForEach((role) =>
             {
-                var newOp = role.Data.Speed.Value / frist * 100;
+                var newOp = role.Data.Speed.Value / firstSpeed * 100;
                 role.ModifyOperateValue(newOp);
             });
         }
@@ -718,7 +718,7 @@ namespace HotUpdateScripts
             if (target == 0)
             {
                 var conf = GC.SkillAtk.Get(skillId, 1);
-                target = FightAI.PredictTarget(role, conf, GetLastSeletTarget(role.Data.Side));
+                target = FightAI.PredictTarget(role, conf, GetLastSelectTarget(role.Data.Side));
 
             }
             if (RoleEmitSkilling)
@@ -735,7 +735,7 @@ namespace HotUpdateScripts
                 return;
 
             FightDebug.Log($"角色【{role.Data.Rid}】释放被动触发主动技{skillId}");
-            SetLastSeletTarget(role.Data.Side, target);
+            SetLastSelectTarget(role.Data.Side, target);
             if (role.Data.Skills.TryGetValue(skillId, out var skill))
             {
                 skill.BeatBack = true;
@@ -862,17 +862,17 @@ namespace HotUpdateScripts
             }
         }
 
-        public int GetLastSeletTarget(int side)
+        public int GetLastSelectTarget(int side)
         {
-            return side == 1 ? RedLastSeletTarget : BlueLastSeletTarget;
+            return side == 1 ? RedLastSelectTarget : BlueLastSelectTarget;
         }
 
-        public void SetLastSeletTarget(int side, int rid)
+        public void SetLastSelectTarget(int side, int rid)
         {
             if (side == 1)
-                RedLastSeletTarget = rid;
+                RedLastSelectTarget = rid;
             else
-                BlueLastSeletTarget = rid;
+                BlueLastSelectTarget = rid;
         }
 
         public void CheckInputCmd(BattleCmd cmd, Action<bool> cb)
@@ -920,11 +920,11 @@ namespace HotUpdateScripts
                         }
                         else
                         {
-                            SetLastSeletTarget(LastActionRole.Data.Side, skillInput.target);
+                            SetLastSelectTarget(LastActionRole.Data.Side, skillInput.target);
                         }
                         var conf = GetSkillConfig(skillInput.skillId, 1) as cfg.Game.SkillAtkData;
-                        var predictTarget = FightAI.PredictTarget(LastActionRole, conf, GetLastSeletTarget(LastActionRole.Data.Side));
-                        SetLastSeletTarget(LastActionRole.Data.Side, predictTarget);
+                        var predictTarget = FightAI.PredictTarget(LastActionRole, conf, GetLastSelectTarget(LastActionRole.Data.Side));
+                        SetLastSelectTarget(LastActionRole.Data.Side, predictTarget);
                         EmitSkill(skillInput.skillId, predictTarget);
                     }
                     break;

@@ -103,18 +103,18 @@ namespace HotUpdateScripts
         {
         }
 
-        protected EventChecker Register(FightEventType type, Action<EventChecker, ISkill> hander)
+        protected EventChecker Register(FightEventType type, Action<EventChecker, ISkill> handler)
         {
-            EventChecker checker = OwnerRole.FightBase.Eventer.Register(type, hander);
+            EventChecker checker = OwnerRole.FightBase.Eventer.Register(type, handler);
             if (checker == null)
                 return null;
             events.Add(checker);
             return checker;
         }
 
-        protected EventChecker Register(SkillPassiveData cfg, Func<bool> preEmitCheck, Action<ISkill> hander, FightRole role)
+        protected EventChecker Register(SkillPassiveData cfg, Func<bool> preEmitCheck, Action<ISkill> handler, FightRole role)
         {
-            EventChecker checker = OwnerRole.FightBase.Eventer.Register(cfg, preEmitCheck, hander, role);
+            EventChecker checker = OwnerRole.FightBase.Eventer.Register(cfg, preEmitCheck, handler, role);
             if (checker == null)
                 return null;
             events.Add(checker);

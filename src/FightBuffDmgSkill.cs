@@ -5,7 +5,7 @@ namespace HotUpdateScripts
     /// <summary>
     /// buff伤害类技能
     /// </summary>
-    class FightBuffDmgSkill : FightlEffectSkill
+    class FightBuffDmgSkill : FightEffectSkill
     {
 
         public int EffectNum;

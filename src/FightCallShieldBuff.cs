@@ -33,10 +33,10 @@ namespace HotUpdateScripts
 
         private bool CheckTarget(EventChecker checker)
         {
-            FightRole fromfRole = checker.From;
+            FightRole fromRole = checker.From;
             FightRole targetRole = checker.Target;
             //过滤己方目标
-            if (fromfRole == null || fromfRole.Data.Side == OwnerRole.Data.Side)
+            if (fromRole == null || fromRole.Data.Side == OwnerRole.Data.Side)
                 return false;
 
             //过滤自己

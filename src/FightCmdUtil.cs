@@ -42,11 +42,11 @@ namespace HotUpdateScripts
             return t;
         }
 
-        public static BattleCmd GetBattleCmd(object effcet)
+        public static BattleCmd GetBattleCmd(object effect)
         {
             BattleCmd cmd = new BattleCmd();
-            cmd.cmdtype = effcet.GetType().Name;
-            cmd.value = ProtoSerialize(effcet);
+            cmd.cmdtype = effect.GetType().Name;
+            cmd.value = ProtoSerialize(effect);
             return cmd;
         }
 

@@ -26,7 +26,7 @@ namespace HotUpdateScripts
         Suit = 4,
     }
 
-    public enum AferSkillFromType
+    public enum AfterSkillFromType
     {
         All = 0,
         Friend,
@@ -43,7 +43,7 @@ namespace HotUpdateScripts
         TriggerPassiveTarget,
         FriendDead,
         FriendIncludeDead,
-        LastAttakMe
+        LastAttackMe
     }
 
     public enum EOrderType

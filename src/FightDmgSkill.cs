@@ -6,7 +6,7 @@ namespace HotUpdateScripts
     /// <summary>
     /// 伤害类技能
     /// </summary>
-    class FightDmgSkill : FightlEffectSkill
+    class FightDmgSkill : FightEffectSkill
     {
 
         public override float EffectValue { get; protected set; }

@@ -72,7 +72,7 @@ namespace HotUpdateScripts
             dps.skillLog = pSkill;
 
             int PerCent = pSkill.AfterSkillConf.Argu[0];
-            var skill = pSkill.OwnerRole.GetAfterAtk(pSkill.SourceSkillId) as FightlEffectSkill;
+            var skill = pSkill.OwnerRole.GetAfterAtk(pSkill.SourceSkillId) as FightEffectSkill;
             var baseValue = skill.EffectValue;
             dps.baseDmg = baseValue * (PerCent / 1000f);
 
@@ -177,7 +177,7 @@ namespace HotUpdateScripts
             dps.skillLog = pSkill;
 
             int PerCent = pSkill.AfterSkillConf.Argu[0];
-            var skill = pSkill.OwnerRole.GetAfterAtk(pSkill.SourceSkillId) as FightlEffectSkill;
+            var skill = pSkill.OwnerRole.GetAfterAtk(pSkill.SourceSkillId) as FightEffectSkill;
             var baseValue = skill.EffectValue;
             dps.baseDmg = baseValue * (PerCent / 1000f);
 
@@ -524,7 +524,7 @@ namespace HotUpdateScripts
             dps.from = pSkill.OwnerRole;
             dps.to = pTarget;
             dps.skillLog = pSkill;
-            var skill = pSkill.OwnerRole.GetAfterAtk(pSkill.SourceSkillId) as FightlEffectSkill;
+            var skill = pSkill.OwnerRole.GetAfterAtk(pSkill.SourceSkillId) as FightEffectSkill;
             var baseValue = skill.EffectValue;
             dps.baseTre = baseValue * pSkill.SkillArgs[0] / 1000f;
 
@@ -569,8 +569,8 @@ namespace HotUpdateScripts
 
         public static void CalculateTreAdd(TreData dps)
         {
-            dps.treAadd.AddAppend(dps.from.Data.TreAdd.Value + GetRoleSkillTreAdd(dps.skillLog as FightAfterSkill).Value);
-            dps.beTreAadd.AddAppend(dps.to.Data.BeTreAdd.Value);
+            dps.treAdd.AddAppend(dps.from.Data.TreAdd.Value + GetRoleSkillTreAdd(dps.skillLog as FightAfterSkill).Value);
+            dps.beTreAdd.AddAppend(dps.to.Data.BeTreAdd.Value);
         }
         /// <summary>
         /// 治疗公式
@@ -584,8 +584,8 @@ namespace HotUpdateScripts
                 skill.OnDpsRevisi(dps);
             }
             // 治疗量=基础治疗量*治疗量提升*受到治疗量提升*最终治疗量提升;
-            dps.finalTre = dps.baseTre * (dps.treAadd.Value / 1000f) * (dps.beTreAadd.Value / 1000f);
-            dps.finalTre *= dps.finalTreAadd.Value / 1000f;
+            dps.finalTre = dps.baseTre * (dps.treAdd.Value / 1000f) * (dps.beTreAdd.Value / 1000f);
+            dps.finalTre *= dps.finalTreAdd.Value / 1000f;
         }
         /// <summary>
         /// 修正数值
@@ -936,7 +936,7 @@ namespace HotUpdateScripts
             }
 
 
-            dps.dmg *= dps.finalDmgAadd.Value / 1000f;
+            dps.dmg *= dps.finalDmgAdd.Value / 1000f;
 
             if (dps.MaxDmg > 0) dps.dmg = Math.Min(dps.dmg, dps.MaxDmg);
 
@@ -962,7 +962,7 @@ namespace HotUpdateScripts
         private static void DpsDmgUp(IDps data, FightAfterSkill afterSkill)
         {
             if (!(data is DpsData dps)) return;
-            dps.finalDmgAadd.AddAppend(afterSkill.AfterSkillConf.RevisiParams[0]);
+            dps.finalDmgAdd.AddAppend(afterSkill.AfterSkillConf.RevisiParams[0]);
         }
         private static void DpsCoefUp(IDps data, FightAfterSkill afterSkill)
         {
@@ -993,7 +993,7 @@ namespace HotUpdateScripts
             if (!(data is DpsData dps)) return;
             if (FightProperty.TryGetValue(dps.from, afterSkill.AfterSkillConf.RevisiParams[0], out float proValue))
             {
-                dps.finalDmgAadd.AddAppend(proValue / (1000f * afterSkill.AfterSkillConf.RevisiParams[1]));
+                dps.finalDmgAdd.AddAppend(proValue / (1000f * afterSkill.AfterSkillConf.RevisiParams[1]));
             }
         }
         private static void DpsAddDmgByDeathNumUp(IDps data, FightAfterSkill afterSkill)
@@ -1013,7 +1013,7 @@ namespace HotUpdateScripts
             switch (param)
             {
                 case 1://伤害
-                    dps.finalDmgAadd.AddAppend(param2 * num);
+                    dps.finalDmgAdd.AddAppend(param2 * num);
                     break;
 
             }
@@ -1021,7 +1021,7 @@ namespace HotUpdateScripts
         private static void DpsTreUp(IDps data, FightAfterSkill afterSkill)
         {
             if (!(data is TreData dps)) return;
-            dps.finalTreAadd.AddAppend(afterSkill.AfterSkillConf.RevisiParams[0]);
+            dps.finalTreAdd.AddAppend(afterSkill.AfterSkillConf.RevisiParams[0]);
         }
         private static void DpsTreByLostHpUp(IDps data, FightAfterSkill afterSkill)
         {
@@ -1031,7 +1031,7 @@ namespace HotUpdateScripts
             {
                 int param = afterSkill.AfterSkillConf.RevisiParams[0];
                 float num = proValue / param;
-                dps.finalTreAadd.AddAppend(afterSkill.AfterSkillConf.RevisiParams[1] * num);
+                dps.finalTreAdd.AddAppend(afterSkill.AfterSkillConf.RevisiParams[1] * num);
             }
         }
         public static bool DpsCommonCheck(IDps data, FightAfterSkill afterSkill)

@@ -15,7 +15,7 @@ namespace HotUpdateScripts
         protected override void DoLogic()
         {
             FightDebug.Log($"DpsByAddBuff类技能执行逻辑...{SourceSkillId}");
-            var src = OwnerRole.GetAfterAtk(SourceSkillId) as FightlEffectSkill;
+            var src = OwnerRole.GetAfterAtk(SourceSkillId) as FightEffectSkill;
             if (src == null)
             {
                 FightDebug.Error("获取上一个技能失败");
@@ -29,12 +29,12 @@ namespace HotUpdateScripts
                 var conf = OwnerRole.FightBase.GetSkillConfig(SkillArgs[0]) as SkillBuffData;
                 OwnerRole.FightBase.Eventer.OnPreAddBuff.Emit(OwnerRole, target, conf.Id, AfterSkillConf.Id, this);
 
-                var attacheResut = target.Data.BuffStore.Attach(this, SkillArgs[0], SkillArgs[1], SkillArgs[2]
+                var attachResult = target.Data.BuffStore.Attach(this, SkillArgs[0], SkillArgs[1], SkillArgs[2]
                     , SkillArgs[3], value
                 );
-                var success = attacheResut.Item1 == EffectTipsType.Success;
+                var success = attachResult.Item1 == EffectTipsType.Success;
                 OwnerRole.FightBase.Eventer.OnAddBuffEnd.Emit(OwnerRole, target, conf.Id, success,
-                    AfterSkillConf.Id, attacheResut.Item2, this);
+                    AfterSkillConf.Id, attachResult.Item2, this);
                 DoEffectSK(success,target);
             });
         }

@@ -219,12 +219,12 @@ namespace HotUpdateScripts
         }
     }
 
-    internal class FightlEffectSkill: FightAfterSkill
+    internal class FightEffectSkill: FightAfterSkill
     {
         //效果值
         public virtual float EffectValue { get;protected set; }
 
-        public FightlEffectSkill(FightRole role, cfg.Game.SkillAfteratkData skillConf):base(role, skillConf)
+        public FightEffectSkill(FightRole role, cfg.Game.SkillAfteratkData skillConf):base(role, skillConf)
         {
             
         }

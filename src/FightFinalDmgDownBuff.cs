@@ -10,7 +10,7 @@ namespace HotUpdateScripts
     {
         public override void OnBeHitCheck(DpsData dps)
         {
-            dps.finalDmgAadd.AddAppend(-BuffConf.EffectArgu[0] * EffectNum); 
+            dps.finalDmgAdd.AddAppend(-BuffConf.EffectArgu[0] * EffectNum); 
         }
     }
 }

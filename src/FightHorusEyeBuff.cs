@@ -9,7 +9,7 @@ namespace HotUpdateScripts
     /// </summary>
     class FightHorusEyeBuff : FightBuff
     {
-        private float TotalDamge;
+        private float TotalDamage;
 
         protected override void AddEventer()
         {
@@ -25,7 +25,7 @@ namespace HotUpdateScripts
         {
             if (!CheckTarget(checker))
                 return;
-            TotalDamge += checker.DpsValue;
+            TotalDamage += checker.DpsValue;
         }
 
         protected override void OnPreEnd(ISkill skill)
@@ -35,7 +35,7 @@ namespace HotUpdateScripts
             DpsData dps = new DpsData();
             //真实最终伤害
             //计算伤害
-            dps.finalDmg = (TotalDamge * EffectNum) * BuffConf.EffectArgu[0] / 1000f;
+            dps.finalDmg = (TotalDamage * EffectNum) * BuffConf.EffectArgu[0] / 1000f;
             if (dps.finalDmg < 1)
                 return;
             dps.dmg = dps.finalDmg;

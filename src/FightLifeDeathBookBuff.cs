@@ -27,9 +27,9 @@ namespace HotUpdateScripts
             count++;
         }
 
-        private bool CheckTarget(FightRole tareget)
+        private bool CheckTarget(FightRole target)
         {
-            if (tareget == null || tareget.Data.Rid != OwnerRole.Data.Rid)
+            if (target == null || target.Data.Rid != OwnerRole.Data.Rid)
                 return false;
             return true;
         }

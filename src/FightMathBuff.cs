@@ -12,8 +12,8 @@ namespace HotUpdateScripts
     {
         public override void OnAttackCheck(DpsData dps)
         {
-            int satAdd = EffectNum * BuffConf.EffectArgu[0];
-            dps.ignoreDef.AddAppend(satAdd);
+            int ignoreDefAdd = EffectNum * BuffConf.EffectArgu[0];
+            dps.ignoreDef.AddAppend(ignoreDefAdd);
         }
     }
 }

@@ -14,9 +14,9 @@ namespace HotUpdateScripts
     {
 
         Dictionary<int, PropertyArgu> dicPros = new Dictionary<int, PropertyArgu>();
-        public FightMultiProPercentBuff(List<PropertyArgu> listProTyps)
+        public FightMultiProPercentBuff(List<PropertyArgu> listProTypes)
         {
-            foreach (var item in listProTyps)
+            foreach (var item in listProTypes)
             {
                 dicPros.Add(item.ProType, item);
             }

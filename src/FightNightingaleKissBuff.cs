@@ -44,10 +44,10 @@ namespace HotUpdateScripts
             OwnerRole.FightBase.SendCmd(cmd);
         }
 
-        bool CheckTarget(FightRole from, FightRole tareget)
+        bool CheckTarget(FightRole from, FightRole target)
         {
             if (from == null || from.Data.Side == OwnerRole.Data.Side) return false;
-            if (tareget==null || tareget.Data.Rid != OwnerRole.Data.Rid) return false;
+            if (target==null || target.Data.Rid != OwnerRole.Data.Rid) return false;
             return true;
         }
     }

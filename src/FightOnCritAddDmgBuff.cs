@@ -12,7 +12,7 @@ namespace HotUpdateScripts
         {
             if (dps.modifyType != 3) return;
             var add = EffectNum * BuffConf.EffectArgu[0];
-            dps.finalDmgAadd.AddAppend(add);
+            dps.finalDmgAdd.AddAppend(add);
         }
     }
 }

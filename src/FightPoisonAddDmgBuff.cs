@@ -22,7 +22,7 @@ namespace HotUpdateScripts
             });
             if (count == 0) return;
             var Add = EffectNum * BuffConf.EffectArgu[1];
-            dps.finalDmgAadd.AddAppend(Add);
+            dps.finalDmgAdd.AddAppend(Add);
         }
     }
 }

@@ -112,9 +112,9 @@ namespace HotUpdateScripts
             // 选择目标
             //取得第一个技能
             var conf = FightBase.GetSkillConfig(ShowKills[0], 1) as SkillAtkData;
-            var lastTarget = FightBase.GetLastSeletTarget(Data.Side);
+            var lastTarget = FightBase.GetLastSelectTarget(Data.Side);
             actionCmd.target = FightBase.FightAI.PredictTarget(this, conf, lastTarget);
-            FightBase.SetLastSeletTarget(Data.Side, actionCmd.target);
+            FightBase.SetLastSelectTarget(Data.Side, actionCmd.target);
             foreach (int skillId in ShowKills)
             {
                 var fightSkill = Data.Skills[skillId];
@@ -285,10 +285,10 @@ namespace HotUpdateScripts
 
         private bool HasDontAtkBuff()
         {
-            var bufftpyes = Data.BuffStore.HasBuffTypes;
+            var buffTypes = Data.BuffStore.HasBuffTypes;
             //眩晕，冰冻，恐惧，嘲讽，石化冻结
-            if (bufftpyes.Contains(BuffType.Haste) || bufftpyes.Contains(BuffType.Uncd) || bufftpyes.Contains(BuffType.Freeze) ||
-                bufftpyes.Contains(BuffType.Taunt) || bufftpyes.Contains(BuffType.Petrifaction) || bufftpyes.Contains(BuffType.Stop))
+            if (buffTypes.Contains(BuffType.Haste) || buffTypes.Contains(BuffType.Uncd) || buffTypes.Contains(BuffType.Freeze) ||
+                buffTypes.Contains(BuffType.Taunt) || buffTypes.Contains(BuffType.Petrifaction) || buffTypes.Contains(BuffType.Stop))
                 return true;
             return false;
         }

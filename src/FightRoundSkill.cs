@@ -5,7 +5,7 @@ namespace HotUpdateScripts
     /// <summary>
     /// 立即获得下回合类技能
     /// </summary>
-    class FightRoundSkill :FightlEffectSkill 
+    class FightRoundSkill :FightEffectSkill 
     {
         public override float EffectValue { get; protected set; }
         public FightRoundSkill(FightRole role, SkillAfteratkData skillConf) : base(role, skillConf) { }

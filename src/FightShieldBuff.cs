@@ -9,7 +9,7 @@ namespace HotUpdateScripts
     class FightShieldBuff : FightBuff
     {
         public FixedNumeric ShieldValue = new FixedNumeric(0f);
-        private FixedNumeric tmepDamage = new FixedNumeric(0f);
+        private FixedNumeric tempDamage = new FixedNumeric(0f);
         public override void OnActivate(float param)
         {
             //大于0说明有参数传递 赋值
@@ -40,10 +40,10 @@ namespace HotUpdateScripts
         public override void OnReceiveDamage(DpsData dps)
         {
             if (dps.finalDmg <= dps.MinHp) return;
-            tmepDamage.Set(dps.finalDmg);
-            if (tmepDamage.Fixed < ShieldValue.Fixed)//减去护盾值后如果血量不为0，则扣除伤害
+            tempDamage.Set(dps.finalDmg);
+            if (tempDamage.Fixed < ShieldValue.Fixed)//减去护盾值后如果血量不为0，则扣除伤害
             {
-                ShieldValue.Minus(tmepDamage.Value);
+                ShieldValue.Minus(tempDamage.Value);
                 var cmd = new ComMondifyBuff();
                 cmd.to = OwnerRole.Data.Rid;
                 cmd.gid = GId;

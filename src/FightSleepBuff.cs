@@ -12,9 +12,9 @@ namespace HotUpdateScripts
         {
             Register(FightEventType.HandleDamage,OnReceiveEvent);
         }
-        bool CheckTarget(FightRole from, FightRole tareget)
+        bool CheckTarget(FightRole from, FightRole target)
         {
-            if (tareget!=null &&  tareget.Data.Rid == OwnerRole.Data.Rid) return true;
+            if (target!=null &&  target.Data.Rid == OwnerRole.Data.Rid) return true;
             return false;
         }
 

@@ -5,7 +5,7 @@ namespace HotUpdateScripts
     /// <summary>
     /// 特殊治疗类
     /// </summary>
-    class FightSpecialTreSkill : FightlEffectSkill
+    class FightSpecialTreSkill : FightEffectSkill
     {
         public override float EffectValue { get; protected set; }
 

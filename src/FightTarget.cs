@@ -84,7 +84,7 @@ namespace HotUpdateScripts
         {
             //---更新当前目标,这个逻辑有点曲线救国，理论上所有目标应该从服务器过来，客户端组除可见信息外就不会自己random
             //以上不现实，为了方便客户端组测试，所以自动随机目标
-            int selectTarget = actionRole.FightBase.GetLastSeletTarget(actionRole.Data.Side);
+            int selectTarget = actionRole.FightBase.GetLastSelectTarget(actionRole.Data.Side);
             
             switch (from)
             {

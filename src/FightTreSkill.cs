@@ -2,7 +2,7 @@ using cfg.Game;
 
 namespace HotUpdateScripts
 {
-    class FightTreSkill : FightlEffectSkill
+    class FightTreSkill : FightEffectSkill
     {
         public override float EffectValue { get; protected set; }
 

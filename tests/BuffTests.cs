@@ -35,7 +35,7 @@ namespace HotUpdateScripts.Tests
 
         private void Hit(FightRole from, FightRole to, int skillId = 10001)
         {
-            fight.SetLastSeletTarget(from.Data.Side, to.Data.Rid);
+            fight.SetLastSelectTarget(from.Data.Side, to.Data.Rid);
             from.EmitSkill(skillId, to.Data.Rid);
         }
 
@@ -341,7 +341,7 @@ namespace HotUpdateScripts.Tests
         [Fact]
         public void BuffSkillsAddMoveAndRemoveBuffs()
         {
-            fight.SetLastSeletTarget(1, 11);
+            fight.SetLastSelectTarget(1, 11);
             ally.AddSkill(10006);
             ally.EmitSkill(10006, 11);
             Assert.Equal(1442.92f * 0.5f, ((FightShieldBuff)BuffOf(ally, 30009)).ShieldValue.Value, 0);

@@ -34,7 +34,7 @@ namespace HotUpdateScripts.Tests
         public void FromPicksTheSideTheSkillNames()
         {
             Find(fight, 2).ReceiveDamage(Find(fight, 11), 50000);
-            fight.SetLastSeletTarget(1, 12);
+            fight.SetLastSelectTarget(1, 12);
 
             Assert.Equal(new[] { 1 }, Targets(1));
             Assert.Equal(new[] { 11, 12 }, Targets(2));

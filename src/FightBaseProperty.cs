@@ -2,7 +2,7 @@ using cfg.Game;
 
 namespace HotUpdateScripts
 {
-    public enum FightBaseproperty
+    public enum FightBaseProperty
     {
         /// <summary>
         /// 错误

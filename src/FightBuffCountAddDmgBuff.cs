@@ -7,7 +7,7 @@ namespace HotUpdateScripts
     /// int effect = BuffConf.EffectArgu[0];
     /// int tValue = BuffConf.EffectArgu[1]
     /// </summary>
-    class FightbuffCountAddDmgBuff : FightBuff
+    class FightBuffCountAddDmgBuff : FightBuff
     {
         public override void OnAttackCheck(DpsData dps)
         {
@@ -21,7 +21,7 @@ namespace HotUpdateScripts
                 }
             });
             int addValue = count * EffectNum * BuffConf.EffectArgu[1];
-            dps.finalDmgAadd.AddAppend(addValue);
+            dps.finalDmgAdd.AddAppend(addValue);
         }
     }
 }
