@@ -120,7 +120,7 @@ namespace HotUpdateScripts
             int tNum = 0;
             if (!buffConf.SameID && buffList.Count > 0)
             {                
-                var maxNum = Math.Max((int)buffConf.OverlayTimes,1);
+                var maxNum = Math.Max(buffConf.OverlayTimes,1);
                 foreach (var item in buffList)
                 {                    
                     item.OverlapNum += numVal;
@@ -148,7 +148,7 @@ namespace HotUpdateScripts
                 newBuff.Round = round;
                 newBuff.BufParNum = buffConf.BufParNum;
                 newBuff.BuffConf = buffConf;
-                newBuff.OverlapNum = Math.Min((int)buffConf.OverlayTimes, numVal);
+                newBuff.OverlapNum = Math.Min(buffConf.OverlayTimes, numVal);
                 newBuff.AfterSkillId = pSkill.AfterSkillConf.Id;
                 newBuff.FromRole = pSkill.OwnerRole;
                 newBuff.OwnerRole = OwnerRole;

@@ -65,7 +65,7 @@ namespace HotUpdateScripts
             InitRandSeed();
             BattleType = info.btype;
             FightId = info.id;
-            PlayType = (int)info.ptype;
+            PlayType = info.ptype;
             Eventer = new FightEventer(this);
             FightAI = new FightAI(this);
             FightLog = player;
@@ -639,7 +639,7 @@ namespace HotUpdateScripts
                 var firstSpeed = firstRole.Data.Speed.Value;
                 Roles.ForEach((role) =>
                 {
-                    var newOp = role.Data.Operate.Value + (100 - firstOperateValue) * (role.Data.Speed.Value / (float)(firstSpeed));
+                    var newOp = role.Data.Operate.Value + (100 - firstOperateValue) * (role.Data.Speed.Value / firstSpeed);
                     role.ModifyOperateValue(newOp);
 				});
                 TurnRound();
@@ -940,8 +940,7 @@ namespace HotUpdateScripts
         public int Rand(int min, int max)
         {
             RandSeed = (RandSeed * 9301 + 49297) % 233280;
-            int res = (int)Math.Floor(RandSeed / 233280.0 * (max - min + 1) + min);
-            return res;
+            return (int)Math.Floor(RandSeed / 233280.0 * (max - min + 1) + min);
         }
 
         public static void LoadRoles(ref List<FightRoleData> roles, System.Collections.Generic.List<BattleRole> team, int leadpos, int side, int playType)

@@ -38,8 +38,7 @@ namespace HotUpdateScripts
                 return default(T);
             }
             using MemoryStream memory = new MemoryStream(msg);
-            T t = Serializer.Deserialize<T>(memory);
-            return t;
+            return Serializer.Deserialize<T>(memory);
         }
 
         public static BattleCmd GetBattleCmd(object effect)

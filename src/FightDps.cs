@@ -13,8 +13,7 @@ namespace HotUpdateScripts
         /// <returns></returns>
         public static bool PreDamageCheck(FightRole target)
         {
-            var HasBuffTypes = target.Data.BuffStore.HasBuffTypes;
-            if (HasBuffTypes.Contains(BuffType.BuffShield))
+            if (target.Data.BuffStore.HasBuffTypes.Contains(BuffType.BuffShield))
             {
                 return true;
             }
@@ -487,8 +486,7 @@ namespace HotUpdateScripts
         /// <returns></returns>
         public static bool PreTreCheck(FightRole target)
         {
-            var HasBuffTypes = target.Data.BuffStore.HasBuffTypes;
-            if (HasBuffTypes.Contains(BuffType.BuffStateNoCure))
+            if (target.Data.BuffStore.HasBuffTypes.Contains(BuffType.BuffStateNoCure))
             {
                 return true;
             }

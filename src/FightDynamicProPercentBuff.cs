@@ -75,7 +75,7 @@ namespace HotUpdateScripts
                 return;
             }
             int value = EffArgus[1];
-            float scale = ((float)value) / 1000f;
+            float scale = value / 1000f;
             BuffValue = scale * EffectNum;
             FightProperty.TrySetValue(OwnerRole, ProType, BuffValue, !BufQuaType);
         }

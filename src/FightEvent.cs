@@ -34,8 +34,7 @@ namespace HotUpdateScripts {
         {
             if (_EventList.ContainsKey(key))
             {
-                bool get = _EventList.TryGetValue(key, out Delegate _event);
-                if (get)
+                if (_EventList.TryGetValue(key, out Delegate _event))
                 {
                     _event?.DynamicInvoke(args);
                 }
@@ -43,8 +42,7 @@ namespace HotUpdateScripts {
 
             if (_OnceEventList.ContainsKey(key))
             {
-                bool get = _OnceEventList.TryGetValue(key, out Delegate _event);
-                if (get)
+                if (_OnceEventList.TryGetValue(key, out Delegate _event))
                 {
                     if (_event != null)
                     {
@@ -66,8 +64,7 @@ namespace HotUpdateScripts {
         {
             if (_EventList.ContainsKey(key))
             {
-                bool get = _EventList.TryGetValue(key, out Delegate _event);
-                if (get)
+                if (_EventList.TryGetValue(key, out Delegate _event))
                 {
                     if (_event != null)
                     {
@@ -98,8 +95,7 @@ namespace HotUpdateScripts {
         {
             if (_OnceEventList.ContainsKey(key))
             {
-                bool get = _OnceEventList.TryGetValue(key, out Delegate _event);
-                if (get)
+                if (_OnceEventList.TryGetValue(key, out Delegate _event))
                 {
                     if (_event != null)
                     {
@@ -129,8 +125,7 @@ namespace HotUpdateScripts {
         {
             if (_EventList.ContainsKey(key))
             {
-                bool success = _EventList.TryGetValue(key, out Delegate _events);
-                if (success && null != _events)
+                if (_EventList.TryGetValue(key, out Delegate _events) && null != _events)
                 {
                     _events = Delegate.Remove(_events, callback);
                     _EventList.Remove(key);
@@ -143,8 +138,7 @@ namespace HotUpdateScripts {
 
             if (_OnceEventList.ContainsKey(key))
             {
-                bool success = _OnceEventList.TryGetValue(key, out Delegate _events);
-                if (success && null != _events)
+                if (_OnceEventList.TryGetValue(key, out Delegate _events) && null != _events)
                 {
                     _events = Delegate.Remove(_events, callback);
                     _OnceEventList.Remove(key);

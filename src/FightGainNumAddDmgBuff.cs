@@ -69,7 +69,7 @@ namespace HotUpdateScripts
                 return;
             }
             int value = EffArgus[0];
-            float scale = ((float)value) / 1000f;
+            float scale = value / 1000f;
             BuffValue = scale * EffectNum;
             FightDebug.Log(string.Format("ProType ={0},BuffValue = {1}", PropertyType.Crit, BuffValue));
             FightProperty.TrySetValue(OwnerRole, (int)PropertyType.Crit, BuffValue, true);

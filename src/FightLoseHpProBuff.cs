@@ -48,7 +48,7 @@ namespace HotUpdateScripts
             }
 
             int value = EffArgus[0];
-            float scale = ((float)value) / 1000f;
+            float scale = value / 1000f;
             float addV = hpV * scale;
             BuffValue = addV * EffectNum;
             if (ProType == (int)PropertyType.CritDmg || ProType == (int)PropertyType.CritDmgAdd ||

@@ -38,7 +38,7 @@ namespace HotUpdateScripts
             {
                 PropertyArgu arg = kv.Value;
                 int value = EffArgus[num++];
-                float scale = ((float)value) / 1000f;
+                float scale = value / 1000f;
                 arg.buffValue = scale * EffectNum;
                 FightProperty.TrySetValue(OwnerRole, arg.ProType, arg.buffValue, !arg.QuaType);
             }

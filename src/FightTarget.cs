@@ -368,8 +368,7 @@ namespace HotUpdateScripts
                 if (string.IsNullOrEmpty(key))
                     continue;
                 var valueStr = pair.Value;
-                var ret = int.TryParse(valueStr, out int value);
-                if (!ret)
+                if (!int.TryParse(valueStr, out int value))
                 {
                     FightDebug.Error("角色检测参数格式不对" + key + "=" + valueStr);
                     continue;

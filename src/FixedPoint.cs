@@ -18,7 +18,7 @@ namespace HotUpdateScripts
 
         public FixedPoint(float value)
         {
-            rawValue = (int)Math.Round((double)(value * CARDINAL_NUMBER));
+            rawValue = (int)Math.Round(value * CARDINAL_NUMBER);
         }
 
         public override string ToString()
