@@ -245,15 +245,15 @@ namespace HotUpdateScripts
         {
             switch (pType)
             {
-                case BuffType.HealthMaximumIncreased:        return new FightProPercentBuff(21,false);                
-                case BuffType.Resolveenhancement:            return new FightProPercentBuff(25, false);
-                case BuffType.EnhancedSpellcasting:          return new FightProPercentBuff(29, false);
-                case BuffType.CriticalEnhancement:           return new FightProPercentBuff(30,false);
-                case BuffType.MaximumHealthDecreased:        return new FightProPercentBuff(21, true);                
-                case BuffType.ResolveReduction:              return new FightProPercentBuff(25, true);
-                case BuffType.ReduceSpellcasting:            return new FightProPercentBuff(29, true);
-                case BuffType.CriticalWeaken:                return new FightProPercentBuff(30, true);
-                case BuffType.CriticalOffset:                return new FightProPercentBuff(39,false);
+                case BuffType.HealthMaximumIncreased:        return new FightProPercentBuff((int)AttributeType.AtkBuffPro,false);                
+                case BuffType.Resolveenhancement:            return new FightProPercentBuff((int)AttributeType.DefBuffPro, false);
+                case BuffType.EnhancedSpellcasting:          return new FightProPercentBuff((int)AttributeType.SpeedBuffPro, false);
+                case BuffType.CriticalEnhancement:           return new FightProPercentBuff((int)AttributeType.CriticalBuff,false);
+                case BuffType.MaximumHealthDecreased:        return new FightProPercentBuff((int)AttributeType.AtkBuffPro, true);                
+                case BuffType.ResolveReduction:              return new FightProPercentBuff((int)AttributeType.DefBuffPro, true);
+                case BuffType.ReduceSpellcasting:            return new FightProPercentBuff((int)AttributeType.SpeedBuffPro, true);
+                case BuffType.CriticalWeaken:                return new FightProPercentBuff((int)AttributeType.CriticalBuff, true);
+                case BuffType.CriticalOffset:                return new FightProPercentBuff((int)AttributeType.DamAdd,false);
 
                 case BuffType.StateFollowUpDamage:           return new FightBuff();
                 case BuffType.coerce:                        return new FightBuff();
@@ -263,82 +263,82 @@ namespace HotUpdateScripts
 
                 case BuffType.Shield:                        return new FightShieldBuff();
                 case BuffType.Realm:                         return new FightBuff();
-                case BuffType.DamageReductionProbabilityBuff:return new FightProPercentBuff(35, true);
-                case (BuffType)24:                           return new FightProPercentBuff(15, false);
-                case BuffType.EquipEffectEnhancement:        return new FightProPercentBuff(32,false);
-                case BuffType.EquipEffectDecrease:           return new FightProPercentBuff(32,true);
-                case BuffType.SkillDamageIncrease:           return new FightProPercentBuff(33, false);
-                case BuffType.SkillDamageReduction:          return new FightProPercentBuff(33, true);
-                case (BuffType)30:                           return new FightProPercentBuff(36, false);
+                case BuffType.DamageReductionProbabilityBuff:return new FightProPercentBuff((int)AttributeType.DamRe, true);
+                case (BuffType)24:                           return new FightProPercentBuff((int)AttributeType.CurrMaxHpPro, false);
+                case BuffType.EquipEffectEnhancement:        return new FightProPercentBuff((int)AttributeType.EffectiveHitBuff,false);
+                case BuffType.EquipEffectDecrease:           return new FightProPercentBuff((int)AttributeType.EffectiveHitBuff,true);
+                case BuffType.SkillDamageIncrease:           return new FightProPercentBuff((int)AttributeType.EfectResistBuff, false);
+                case BuffType.SkillDamageReduction:          return new FightProPercentBuff((int)AttributeType.EfectResistBuff, true);
+                case (BuffType)30:                           return new FightProPercentBuff((int)AttributeType.CauseDam, false);
 
                 case (BuffType)31:                           return new FightPoisonBuff();
                 case (BuffType)38:                           return new FightSleepBuff();
 
-                case (BuffType)40: return new FightProBuff(14, true);
-                case (BuffType)41: return new FightDynamicProPercentBuff(36, false);
+                case (BuffType)40: return new FightProBuff((int)AttributeType.CurrMaxHpAppend, true);
+                case (BuffType)41: return new FightDynamicProPercentBuff((int)AttributeType.CauseDam, false);
                 case (BuffType)42: return new FightMathBuff();
-                case (BuffType)62: return new FightProPercentBuff(56, false);
+                case (BuffType)62: return new FightProPercentBuff((int)AttributeType.SuckBlood, false);
 
-                case (BuffType)44: return new FightModifyBuffDurationBuff();
+                case BuffType.ModifyBuffDuration: return new FightModifyBuffDurationBuff();
                 case (BuffType)45: return new FightMultiProPercentBuff(new List<PropertyArgu>
                 {
-                    new PropertyArgu { ProType=19, QuaType = false },
-                    new PropertyArgu { ProType=35, QuaType = false },
+                    new PropertyArgu { ProType=(int)AttributeType.AtkPro, QuaType = false },
+                    new PropertyArgu { ProType=(int)AttributeType.DamRe, QuaType = false },
                 });
                 case (BuffType)46: return new FightMultiProPercentBuff(new List<PropertyArgu>
                 {
-                    new PropertyArgu { ProType=23, QuaType = false },
-                    new PropertyArgu { ProType=33, QuaType = false },
+                    new PropertyArgu { ProType=(int)AttributeType.DefPro, QuaType = false },
+                    new PropertyArgu { ProType=(int)AttributeType.EfectResistBuff, QuaType = false },
                 });
                 case (BuffType)48: return new FightRecoveryBuff();
                 case (BuffType)49: return new FightGainNumAddDmgBuff();
-                case (BuffType)50: return new FightProPercentBuff(43, false);
-                case (BuffType)51: return new FightProPercentBuff(44, false);
-                case (BuffType)52: return new FightProPercentBuff(45, false);
-                case (BuffType)53: return new FightProPercentBuff(46, false);
-                case (BuffType)54: return new FightProPercentBuff(47, false);
-                case (BuffType)55: return new FightProPercentBuff(48, false);
-                case (BuffType)56: return new FightProPercentBuff(49, false);
-                case (BuffType)57: return new FightProPercentBuff(50, false);
-                case (BuffType)58: return new FightProPercentBuff(51, false);
-                case (BuffType)59: return new FightProPercentBuff(53, false);
-                case (BuffType)60: return new FightProBuff(54, false);
-                case (BuffType)61: return new FightProPercentBuff(55, false);
-                case (BuffType)63: return new FightProPercentBuff(57, false);
-                case (BuffType)64: return new FightProPercentBuff(58, false);
-                case (BuffType)65: return new FightProPercentBuff(59, false);
-                case (BuffType)66: return new FightProPercentBuff(60, false);
-                case (BuffType)67: return new FightProPercentBuff(61, false);
-                case (BuffType)68: return new FightProPercentBuff(62, false);
-                case (BuffType)69: return new FightProPercentBuff(63, false);
-                case (BuffType)70: return new FightProPercentBuff(64, false);
-                case (BuffType)71: return new FightProPercentBuff(65, false);
-                case (BuffType)72: return new FightProPercentBuff(66, false);
-                case (BuffType)73: return new FightProPercentBuff(67, false);
-                case (BuffType)74: return new FightProPercentBuff(68, false);
-                case (BuffType)75: return new FightProPercentBuff(69, false);
-                case (BuffType)76: return new FightProPercentBuff(70, false);
-                case (BuffType)77: return new FightProPercentBuff(71, false);
+                case (BuffType)50: return new FightProPercentBuff((int)AttributeType.IntuitionCauseDam, false);
+                case (BuffType)51: return new FightProPercentBuff((int)AttributeType.SincereCauseDam, false);
+                case (BuffType)52: return new FightProPercentBuff((int)AttributeType.EmpathyCauseDam, false);
+                case (BuffType)53: return new FightProPercentBuff((int)AttributeType.DutyCauseDam, false);
+                case (BuffType)54: return new FightProPercentBuff((int)AttributeType.IntuitionDamRe, false);
+                case (BuffType)55: return new FightProPercentBuff((int)AttributeType.SincereDamRe, false);
+                case (BuffType)56: return new FightProPercentBuff((int)AttributeType.EmpathyDamRe, false);
+                case (BuffType)57: return new FightProPercentBuff((int)AttributeType.DutyDamRe, false);
+                case (BuffType)58: return new FightProPercentBuff((int)AttributeType.TargetLostHpCritDam, false);
+                case (BuffType)59: return new FightProPercentBuff((int)AttributeType.TargetCurrentHpCritDam, false);
+                case (BuffType)60: return new FightProBuff((int)AttributeType.ExtraDmg, false);
+                case (BuffType)61: return new FightProPercentBuff((int)AttributeType.BeatBackCauseDam, false);
+                case (BuffType)63: return new FightProPercentBuff((int)AttributeType.RebirthHpAdd, false);
+                case (BuffType)64: return new FightProPercentBuff((int)AttributeType.RebirthOperateAdd, false);
+                case (BuffType)65: return new FightProPercentBuff((int)AttributeType.CritDamRe, false);
+                case (BuffType)66: return new FightProPercentBuff((int)AttributeType.Skill1TreAdd, false);
+                case (BuffType)67: return new FightProPercentBuff((int)AttributeType.Skill2TreAdd, false);
+                case (BuffType)68: return new FightProPercentBuff((int)AttributeType.Skill3TreAdd, false);
+                case (BuffType)69: return new FightProPercentBuff((int)AttributeType.Skill4TreAdd, false);
+                case (BuffType)70: return new FightProPercentBuff((int)AttributeType.Skill1CritCauseDam, false);
+                case (BuffType)71: return new FightProPercentBuff((int)AttributeType.Skill2CritCauseDam, false);
+                case (BuffType)72: return new FightProPercentBuff((int)AttributeType.Skill3CritCauseDam, false);
+                case (BuffType)73: return new FightProPercentBuff((int)AttributeType.Skill4CritCauseDam, false);
+                case (BuffType)74: return new FightProPercentBuff((int)AttributeType.Skill1HitAdd, false);
+                case (BuffType)75: return new FightProPercentBuff((int)AttributeType.Skill2HitAdd, false);
+                case (BuffType)76: return new FightProPercentBuff((int)AttributeType.Skill3HitAdd, false);
+                case (BuffType)77: return new FightProPercentBuff((int)AttributeType.Skill4HitAdd, false);
 
                 //专门处理特殊情况
-                case (BuffType)78: return new FightLoseHpProBuff(18, false);
-                case (BuffType)79: return new FightLoseHpProBuff(22, false);
-                case (BuffType)80: return new FightLoseHpProBuff(26, false);
-                case (BuffType)81: return new FightLoseHpProBuff(30, false);
-                case (BuffType)82: return new FightLoseHpProBuff(31, false);
-                case (BuffType)83: return new FightLoseHpProBuff(32, false);
-                case (BuffType)84: return new FightLoseHpProBuff(33, false);
-                case (BuffType)85: return new FightProModifyExtraDmgBuff(4, false);
-                case (BuffType)86: return new FightProModifyExtraDmgBuff(5, false);
-                case (BuffType)87: return new FightProModifyExtraDmgBuff(2, false);
-                case (BuffType)88: return new FightProModifyExtraDmgBuff(6, false);
+                case (BuffType)78: return new FightLoseHpProBuff((int)AttributeType.AtkAppend, false);
+                case (BuffType)79: return new FightLoseHpProBuff((int)AttributeType.DefAppend, false);
+                case (BuffType)80: return new FightLoseHpProBuff((int)AttributeType.SpeedAppend, false);
+                case (BuffType)81: return new FightLoseHpProBuff((int)AttributeType.CriticalBuff, false);
+                case (BuffType)82: return new FightLoseHpProBuff((int)AttributeType.CriticalPowerBuff, false);
+                case (BuffType)83: return new FightLoseHpProBuff((int)AttributeType.EffectiveHitBuff, false);
+                case (BuffType)84: return new FightLoseHpProBuff((int)AttributeType.EfectResistBuff, false);
+                case (BuffType)85: return new FightProModifyExtraDmgBuff((int)PropertyType.Atk, false);
+                case (BuffType)86: return new FightProModifyExtraDmgBuff((int)PropertyType.Def, false);
+                case (BuffType)87: return new FightProModifyExtraDmgBuff((int)PropertyType.CurrMaxHp, false);
+                case (BuffType)88: return new FightProModifyExtraDmgBuff((int)PropertyType.Speed, false);
 
                 case (BuffType)89: return new FightSingleDmgLimitBuff();
-                case (BuffType)91: return new FightLoseHpProBuff(36, false);
-                case (BuffType)92: return new FightProPercentBuff(52, false);
-                case (BuffType)93: return new FightDynamicProPercentBuff(41, false);
-                case (BuffType)94: return new FightChainBuff();
-                case (BuffType)95: return new FightProBuff(28, true);
+                case (BuffType)91: return new FightLoseHpProBuff((int)AttributeType.CauseDam, false);
+                case (BuffType)92: return new FightProPercentBuff((int)AttributeType.TargetLostHpCauseDam, false);
+                case (BuffType)93: return new FightDynamicProPercentBuff((int)AttributeType.CauseDamAdd, false);
+                case BuffType.CalcChainTagetDamage: return new FightChainBuff();
+                case (BuffType)95: return new FightProBuff((int)AttributeType.SpeedBuff, true);
                 case (BuffType)96: return new FightHorusEyeBuff();
                 case (BuffType)97: return new FightLifeDeathBookBuff();
                 case (BuffType)98: return new FightBuffCountAddDmgBuff();
@@ -347,7 +347,7 @@ namespace HotUpdateScripts
                 case (BuffType)100: return new FightPoisonAddDmgBuff();
                 case (BuffType)101: return new FightHuntBuff();
                 case (BuffType)102: return new FightNightingaleKissBuff();
-                case (BuffType)103: return new FightProBuff(28, false);
+                case (BuffType)103: return new FightProBuff((int)AttributeType.SpeedBuff, false);
                 case (BuffType)104: return new FightFinalDmgDownBuff();
                 case (BuffType)105: return new FightTigerRoarBuff();
                 default: return new FightBuff();

@@ -71,7 +71,7 @@ namespace HotUpdateScripts
                 return -1;
             }
             FightRole targetRole = FightBase.Roles.Find(role => role.Data.Rid == beforeTarget);
-            int targetSide = (skill.Target == 1 || skill.Target == 0) ?
+            int targetSide = (skill.Target == (int)FightGroupType.Friend || skill.Target == 0) ?
                      (curRole.Data.Side == 1 ? 1 : 2) :
                      (curRole.Data.Side == 1 ? 2 : 1);
             if (targetRole == null || !targetRole.Data.ALive

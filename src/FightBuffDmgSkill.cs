@@ -28,7 +28,7 @@ namespace HotUpdateScripts
                 FightDebug.Log(
                     $"$$$$${target.Data.UniqueId} 接收伤害{result.dmg},实际扣血={result.finalDmg}...");
                 target.ReceiveDamage(OwnerRole, result.finalDmg, this);
-                var isNormal = result.modifyType != 1;
+                var isNormal = result.modifyType != (int)ModifyHpType.LostHold;
                 ComModifyHealth comModify = new ComModifyHealth();
                 comModify.from = OwnerRole.Data.Rid;
                 comModify.to = target.Data.Rid;

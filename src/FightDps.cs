@@ -877,18 +877,18 @@ namespace HotUpdateScripts
             // 失算概率
             if (type == ModifyHpType.LostHold || !HasBuffTypes.Contains(BuffType.BuffPierceImmune) && !pSkill.AfterSkillConf.MustHit && lostHoldVal >= role.FightBase.Rand(1, 1000))
             {
-                dps.modifyType = 1;
+                dps.modifyType = (int)ModifyHpType.LostHold;
                 pTo.FightBase.Eventer.OnLostHold.Emit(pSkill.OwnerRole, pTo, pSkill.AfterSkillConf.Id, pSkill);
             }
             else if (type == ModifyHpType.CriCal || role.Data.Critical.Value >= role.FightBase.Rand(1, 1000))
             {
                 // 暴击概率
-                dps.modifyType = 3;
+                dps.modifyType = (int)ModifyHpType.CriCal;
                 pTo.FightBase.Eventer.OnCriCal.Emit(pSkill.OwnerRole, pTo, pSkill.AfterSkillConf.Id, pSkill);
             }
             else if (type == ModifyHpType.UnderStand || underStandVal >= role.FightBase.Rand(1, 1000))
             {
-                dps.modifyType = 2;
+                dps.modifyType = (int)ModifyHpType.UnderStand;
                 pTo.FightBase.Eventer.OnUnderStand.Emit(pSkill.OwnerRole, pTo, pSkill.AfterSkillConf.Id, pSkill);
             }
             else
@@ -916,15 +916,15 @@ namespace HotUpdateScripts
             def = Math.Max(0, def);
 
             dps.dmg = dps.baseDmg * dps.coef * (1000f / (def * 3.5f + 1140));
-            if (dps.modifyType == 1)
+            if (dps.modifyType == (int)ModifyHpType.LostHold)
             {
                 dps.dmg -= dps.dmg * 300 / 1000f;
             }
-            else if (dps.modifyType == 3)
+            else if (dps.modifyType == (int)ModifyHpType.CriCal)
             {
                 dps.dmg *= CalculateCritDmgAdd(skill, dps);
             }
-            else if (dps.modifyType == 2)
+            else if (dps.modifyType == (int)ModifyHpType.UnderStand)
             {
                 dps.dmg += dps.dmg * 300 / 1000f;
             }

@@ -48,12 +48,12 @@ namespace HotUpdateScripts
             var percentValue = dataValue[0];
             var addProValue = oldProValue * percentValue / 1000f;
             BuffValue = addProValue * EffectNum ;
-            FightProperty.TrySetValue(OwnerRole, 54, BuffValue, !BufQuaType);
+            FightProperty.TrySetValue(OwnerRole, (int)AttributeType.ExtraDmg, BuffValue, !BufQuaType);
         }
 
         protected override void Restore()
         {
-            FightProperty.TrySetValue(OwnerRole, 54, BuffValue, BufQuaType);
+            FightProperty.TrySetValue(OwnerRole, (int)AttributeType.ExtraDmg, BuffValue, BufQuaType);
             BuffValue = 0;
         }
     }

@@ -38,6 +38,6 @@ namespace HotUpdateScripts
             FightProperty.TrySetValue(OwnerRole, ProType, BuffValue, BufQuaType);
             BuffValue = 0;
         }
-        public override bool NeedHpSync() { return ProType == 15 || ProType == 14; }
+        public override bool NeedHpSync() { return ProType == (int)AttributeType.CurrMaxHpPro || ProType == (int)AttributeType.CurrMaxHpAppend; }
     }
 }

@@ -165,7 +165,7 @@ namespace HotUpdateScripts
             {
                 foreach (var skill in Data.Skills)
                 {
-                    if (skill.Value.SkillConf.Type == 1)
+                    if (skill.Value.SkillConf.Type == (int)SkillType.Normal)
                     {//只减绝招的cd
                         var cd = skill.Value.CD;
                         var newcd = skill.Value.MinusCD(1);
@@ -355,7 +355,7 @@ namespace HotUpdateScripts
             {
                 var skillId = ShowKills[i];
                 var curSkill = Data.Skills[skillId];
-                if (curSkill.SkillConf.Type == 1 && curSkill.CD == 0)
+                if (curSkill.SkillConf.Type == (int)SkillType.Normal && curSkill.CD == 0)
                 {
                     return skillId;
                 }

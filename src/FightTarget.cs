@@ -20,7 +20,7 @@ namespace HotUpdateScripts
         {
             switch (skill.AfterSkillConf.From)
             {
-                case 8://被动触发者
+                case (int)AfterSkillFromType.TriggerPassiveFrom://被动触发者
                     if (skill.OwnerRole.Data.PassiveStore.TryGetPassive(skill.SourceSkillId, out var tmpFightPassive)
                         && tmpFightPassive.TriggerPassiveRole is  {} target)
                     {
@@ -31,7 +31,7 @@ namespace HotUpdateScripts
                         FightDebug.Error("没有找到该子技能的SourceSkill 或者 该被动的触发者为null");
                         return new List<FightRole>();
                     }
-                case 12://被动接收者
+                case (int)AfterSkillFromType.TriggerPassiveTarget://被动接收者
                     if (skill.OwnerRole.Data.PassiveStore.TryGetPassive(skill.SourceSkillId, out var tmpFightPassive2)
                         && tmpFightPassive2.TriggerPassiveTarget is {} target2)
                     {
@@ -46,12 +46,12 @@ namespace HotUpdateScripts
                 {
                     if (skill.SourceSkillId > 0)
                     {
-                        if (skill.AfterSkillConf.From == 9) //选择连接父子链表上层子技能的目标
+                        if (skill.AfterSkillConf.From == (int)AfterSkillFromType.SourceSkillTarget) //选择连接父子链表上层子技能的目标
                         {
                             if (skill.OwnerRole.Data.AfterSkills.TryGetValue(skill.SourceSkillId, out var masterSkill)) return new List<FightRole>(masterSkill.Targets);
                             if (skill.OwnerRole.Data.Skills.TryGetValue(skill.SourceSkillId, out var masterSkill2)) return new List<FightRole>(masterSkill2.CurChildTargets);
                         }
-                        else if (skill.AfterSkillConf.From == 10) //选择连接父子链表上层子技能的目标的敌对阵营目标
+                        else if (skill.AfterSkillConf.From == (int)AfterSkillFromType.ExceptSourceSkillTargetFriend) //选择连接父子链表上层子技能的目标的敌对阵营目标
                         {
                             if (skill.OwnerRole.Data.AfterSkills.TryGetValue(skill.SourceSkillId, out var masterSkill))
                             {
@@ -59,7 +59,7 @@ namespace HotUpdateScripts
                                 return roles.FindAll(role => role.Data.ALive && !masterSkill.Targets.Contains(role) && role.Data.Side == actionRole.Data.Side);
                             }
                         }
-                        else if (skill.AfterSkillConf.From == 11) //选择连接父子链表上层子技能的目标的友方阵营目标
+                        else if (skill.AfterSkillConf.From == (int)AfterSkillFromType.ExceptSourceSkillTargetEnemy) //选择连接父子链表上层子技能的目标的友方阵营目标
                         {
                             if (skill.OwnerRole.Data.AfterSkills.TryGetValue(skill.SourceSkillId, out var masterSkill))
                             {
@@ -88,15 +88,15 @@ namespace HotUpdateScripts
             
             switch (from)
             {
-                case 0: //所有目标
+                case (int)AfterSkillFromType.All: //所有目标
                     return roles;
-                case 1: //我方目标
+                case (int)AfterSkillFromType.Friend: //我方目标
                     return roles.FindAll(role => role.Data.ALive && role.Data.Side == actionRole.Data.Side);
-                case 2: //敌方目标
+                case (int)AfterSkillFromType.Enemy: //敌方目标
                     return roles.FindAll(role => role.Data.ALive && role.Data.Side != actionRole.Data.Side);
-                case 3: //自身
+                case (int)AfterSkillFromType.Self: //自身
                     return new List<FightRole> {actionRole};
-                case 4: //默认目标--逻辑是：如果我类目标已经死亡，就选择下一个目标；否则不改变目标
+                case (int)AfterSkillFromType.PlayerChoose: //默认目标--逻辑是：如果我类目标已经死亡，就选择下一个目标；否则不改变目标
                 {
                     var target = roles.Find(role => selectTarget == role.Data.Rid);
                     
@@ -119,17 +119,17 @@ namespace HotUpdateScripts
                     
                     
                 }
-                case 5: //我的队友
+                case (int)AfterSkillFromType.FriendExceptSelf: //我的队友
                     return roles.FindAll(role => role.Data.ALive && role.Data.Side == actionRole.Data.Side && role != actionRole);
-                case 6: //非默认目标的敌方目标
+                case (int)AfterSkillFromType.EnemyExceptChoose: //非默认目标的敌方目标
                     return roles.FindAll(role => role.Data.ALive && role.Data.Side != actionRole.Data.Side && selectTarget != role.Data.Rid);
-                case 7: //非默认目标的我方目标
+                case (int)AfterSkillFromType.FriendExceptChoose: //非默认目标的我方目标
                     return roles.FindAll(role => role.Data.ALive && role.Data.Side == actionRole.Data.Side && selectTarget != role.Data.Rid);
-                case 13: //死亡的我方目标
+                case (int)AfterSkillFromType.FriendDead: //死亡的我方目标
                     return roles.FindAll(role => !role.Data.ALive && role.Data.Side == actionRole.Data.Side);
-                case 14: //非存活我方随机t目标
+                case (int)AfterSkillFromType.FriendIncludeDead: //非存活我方随机t目标
                     return roles.FindAll(role => role.Data.Side == actionRole.Data.Side);
-                case 15: //击杀我的来源（目标,击杀者可能有挂血伤，所以最好找上一次攻击，其id存最后，用for倒着找）
+                case (int)AfterSkillFromType.LastAttackMe: //击杀我的来源（目标,击杀者可能有挂血伤，所以最好找上一次攻击，其id存最后，用for倒着找）
                     for (int i = actionRole.LastAttacks.Count - 1; i >= 0; i--)
                     {
                         var targetId= actionRole.LastAttacks[i];
@@ -227,7 +227,7 @@ namespace HotUpdateScripts
                     case "EnemyHpproGreater":
                     case "FriendHpproGreater":
                     case "HpproGreater":
-                        if (FightProperty.TryGetValue(role, 13, out float p1))
+                        if (FightProperty.TryGetValue(role, RoleAE.Hp, out float p1))
                         {
                             if (p1 <= value)
                                 return false;
@@ -238,7 +238,7 @@ namespace HotUpdateScripts
                     case "EnemyHpproless":
                     case "FriendHpproless":
                     case "Hpproless":
-                        if (FightProperty.TryGetValue(role, 13, out float p2))
+                        if (FightProperty.TryGetValue(role, RoleAE.Hp, out float p2))
                         {
                             if (p2 >= value)
                                 return false;

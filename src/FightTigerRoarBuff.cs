@@ -10,7 +10,7 @@ namespace HotUpdateScripts
     {
         public override void OnAttackCheck(DpsData dps)
         {
-            if (dps.modifyType != 3) return;
+            if (dps.modifyType != (int)ModifyHpType.CriCal) return;
             var add = EffectNum * BuffConf.EffectArgu[0];
             dps.CriCalDmgAdd.AddAppend(add);
         }
