@@ -59,7 +59,7 @@ namespace HotUpdateScripts
 
         public int PredictGeneralSkillTarget(FightRole curRole)
         {
-            SkillAtkData skillData = FightBase.GetSkillConfig(curRole.ShowKills[0], 1) as SkillAtkData;
+            SkillAtkData skillData = FightBase.GetSkillConfig(curRole.ShowSkills[0], 1) as SkillAtkData;
             return PredictTarget(curRole, skillData, 0);
         }
 

@@ -47,7 +47,7 @@ namespace HotUpdateScripts
 
         private int BlueLastSelectTarget;
 
-        protected bool FightIng = false;
+        protected bool Fighting = false;
         public List<FightRole> Roles = new List<FightRole>();
 
         private Dictionary<(FightRole, int), int> ReadyEmitSkills = new Dictionary<(FightRole, int), int>();
@@ -217,7 +217,7 @@ namespace HotUpdateScripts
 
         public void StartFight()
         {
-            FightIng = true;
+            Fighting = true;
 			FightDebug.Log("=========开始战斗=========");
 			Eventer.OnFightStart.Emit();
 			StartNewRound();
@@ -312,7 +312,7 @@ namespace HotUpdateScripts
 				}
 				else
 				{
-					FightIng = false;
+					Fighting = false;
 					ComEndFight com = new ComEndFight();
 					com.fightId = FightId;
 					com.winSide = own ? 1 : 2;
@@ -335,7 +335,7 @@ namespace HotUpdateScripts
 
 		public void InitiativeFail(int side)
 		{
-			FightIng = false;
+			Fighting = false;
 			ComEndFight com = new ComEndFight();
 			com.fightId = FightId;
 			com.totalRound = TotalRound;
@@ -418,7 +418,7 @@ namespace HotUpdateScripts
 
         public bool IsEnd()
         {
-            return !FightIng;
+            return !Fighting;
         }
 
         public virtual void Clear(ComEndFight end)

@@ -760,11 +760,11 @@ namespace HotUpdateScripts
             if (skill == null) return new AttributeNumeric(0);
             var mainSkill = skill.GetMainSkill();
             if (mainSkill == null) return new AttributeNumeric(0);
-            List<int> kills = mainSkill.OwnerRole.ShowKills;
+            List<int> skills = mainSkill.OwnerRole.ShowSkills;
             int id = mainSkill.SkillConf.Id;
-            for (int i = 0; i < kills.Count; i++)
+            for (int i = 0; i < skills.Count; i++)
             {
-                if (kills[i] == id)
+                if (skills[i] == id)
                 {
                     if (type == 1)
                     {

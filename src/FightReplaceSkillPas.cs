@@ -13,16 +13,16 @@ namespace HotUpdateScripts
             
             var index = PassiveConf.Callback[0];
             var target = PassiveConf.Callback[1];
-            if (index < 0 || index > OwnerRole.ShowKills.Count - 1)
+            if (index < 0 || index > OwnerRole.ShowSkills.Count - 1)
                 return;
-            var source = OwnerRole.ShowKills[index];
+            var source = OwnerRole.ShowSkills[index];
             if(source == target)
                 return;
             if (OwnerRole.Data.Skills.TryGetValue(source, out var skill))
             {
                 OwnerRole.Data.Skills.Remove(source);
                 OwnerRole.AddSkill(target,skill.SkillLv,false);
-                OwnerRole.ShowKills[index] = target;
+                OwnerRole.ShowSkills[index] = target;
             }
         }
     }

@@ -16,7 +16,7 @@ namespace HotUpdateScripts
         /// <summary>
         /// 展示的技能列表
         /// </summary>
-        public List<int> ShowKills = new List<int>();
+        public List<int> ShowSkills = new List<int>();
 
         /// <summary>
         /// 当前回合前攻击过自己的人
@@ -74,7 +74,7 @@ namespace HotUpdateScripts
             foreach (Skill sinfo in Data.SkillsInfo)
             {
                 if (AddSkill(sinfo.skillid, sinfo.lv) != null)
-                    ShowKills.Add(sinfo.skillid);
+                    ShowSkills.Add(sinfo.skillid);
             }
         }
 
@@ -111,11 +111,11 @@ namespace HotUpdateScripts
 
             // 选择目标
             //取得第一个技能
-            var conf = FightBase.GetSkillConfig(ShowKills[0], 1) as SkillAtkData;
+            var conf = FightBase.GetSkillConfig(ShowSkills[0], 1) as SkillAtkData;
             var lastTarget = FightBase.GetLastSelectTarget(Data.Side);
             actionCmd.target = FightBase.FightAI.PredictTarget(this, conf, lastTarget);
             FightBase.SetLastSelectTarget(Data.Side, actionCmd.target);
-            foreach (int skillId in ShowKills)
+            foreach (int skillId in ShowSkills)
             {
                 var fightSkill = Data.Skills[skillId];
                 var skillInfo = new ComSkillInfo();
@@ -139,7 +139,7 @@ namespace HotUpdateScripts
         {
             var actionCmd = new ComSkillCDAction();
             actionCmd.from = Data.Rid;
-            foreach (int skillId in ShowKills)
+            foreach (int skillId in ShowSkills)
             {
                 var fightSkill = Data.Skills[skillId];
                 var skillInfo = new ComSkillInfo();
@@ -349,11 +349,11 @@ namespace HotUpdateScripts
             if(Data.BuffStore.HasBuffTypes.Contains(BuffType.CantSkill))
             {
                 //沉默只能放普攻
-                return ShowKills[0];
+                return ShowSkills[0];
             }
-            for (int i = ShowKills.Count -1; i >=0; i--)
+            for (int i = ShowSkills.Count -1; i >=0; i--)
             {
-                var skillId = ShowKills[i];
+                var skillId = ShowSkills[i];
                 var curSkill = Data.Skills[skillId];
                 if (curSkill.SkillConf.Type == (int)SkillType.Normal && curSkill.CD == 0)
                 {
@@ -361,7 +361,7 @@ namespace HotUpdateScripts
                 }
             }
 
-            return ShowKills[0];
+            return ShowSkills[0];
         }
 
         /// <summary>

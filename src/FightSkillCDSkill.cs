@@ -23,13 +23,13 @@ namespace HotUpdateScripts
                    int skillIndex = args[i];
                    int cd = args[i + 1];
                    skillIndex = skillIndex < 0 ? 0 : skillIndex;
-                   if (skillIndex >= target.ShowKills.Count)
+                   if (skillIndex >= target.ShowSkills.Count)
                    {
                        i+=2;
                        continue;
                    }
 
-                   var skillId=target.ShowKills[skillIndex];                 
+                   var skillId=target.ShowSkills[skillIndex];                 
                    if(target.Data.Skills.TryGetValue(skillId,out var skill))
                    {
                        skill.MinusCD(cd*-1);

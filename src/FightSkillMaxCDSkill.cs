@@ -23,7 +23,7 @@ namespace HotUpdateScripts
                    int skillIndex = args[i];
                    int cd = args[i + 1];
                    skillIndex = skillIndex < 0 ? 0 : skillIndex;
-                   if (skillIndex >= target.ShowKills.Count)
+                   if (skillIndex >= target.ShowSkills.Count)
                    {
                        i+=2;
                        continue;
