@@ -36,6 +36,6 @@ namespace HotUpdateScripts
             FightProperty.TrySetValue(OwnerRole, ProType, BuffValue, BufQuaType);
             BuffValue = 0;
         }
-        public override bool NeedHpSync() { return ProType == (int)AttributeType.CurrMaxHpPro || ProType == (int)AttributeType.CurrMaxHpAppend; }
+        public override bool NeedHpSync() { return ProType == (int)PropertyType.MaxHP || ProType == (int)PropertyType.HP; }
     }
 }
